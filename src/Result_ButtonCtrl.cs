@@ -125,7 +125,7 @@ public class Result_ButtonCtrl : MonoBehaviour
 	/// Formats val as digit full-width characters, right-aligned; leading zeros become full-width
 	/// spaces unless topzero. 7 with 4 digits gives three spaces then "７".
 	/// </summary>
-	private string ChangeCounter(int val,int digit,bool topzero){
+	public static string ChangeCounter(int val,int digit,bool topzero){
 		string b="";
 		for (var i=0;i<digit;i++){
 			// Digits above digit places are dropped: 12345 with 4 digits shows "２３４５".
