@@ -24,6 +24,9 @@ public static class Program
         string start = "logo";
         Dictionary<string, string> fields = new Dictionary<string, string>();
         UnityEngine.Random.InitState(Environment.TickCount);
+        Application.platform = RuntimePlatform.LinuxPlayer;
+        Screen.width = 480;
+        Screen.height = 320;
         for (int i = 0; i < args.Length; i++)
         {
             switch (args[i])
