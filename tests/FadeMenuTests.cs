@@ -66,6 +66,8 @@ public class FadeMenuTests
     public void MenuCursorFollowsLinksAndGivesEachAction()
     {
         EngineLoop.Reset();
+        Screen.width = 480;
+        Screen.height = 320;
         new GameObject("Main Camera").AddComponent<Camera>();
         menu = NewMenu();
         menu.SetBack(true);
