@@ -140,17 +140,16 @@ public static class Program
         }
         sm.bgmSource = new[] { Source("BGM0"), Source("BGM1") };
         sm.seSource = Source("SE");
-        string[] bgm = System.Enum.GetNames(typeof(Enum.BGM));
-        string[] se = System.Enum.GetNames(typeof(Enum.SE));
-        sm.bgmtrack = new AudioClip[bgm.Length - 1];
-        sm.bgmloopf = new bool[bgm.Length - 1];
+        // Both enums begin with None = -1, which has no clip.
+        sm.bgmtrack = new AudioClip[System.Enum.GetValues(typeof(Enum.BGM)).Length - 1];
+        sm.bgmloopf = new bool[sm.bgmtrack.Length];
         for (int i = 0; i < sm.bgmtrack.Length; i++)
         {
             sm.bgmtrack[i] = new AudioClip { name = ((Enum.BGM)i).ToString() };
             // The logo's jingle plays once; every other track loops.
             sm.bgmloopf[i] = (Enum.BGM)i != Enum.BGM.O_TJ_001951;
         }
-        sm.setrack = new AudioClip[se.Length - 1];
+        sm.setrack = new AudioClip[System.Enum.GetValues(typeof(Enum.SE)).Length - 1];
         for (int i = 0; i < sm.setrack.Length; i++) sm.setrack[i] = new AudioClip { name = ((Enum.SE)i).ToString() };
     }
 

@@ -143,7 +143,7 @@ public class BoardTests
         Play p = new Play().Board("wait 400", "nowTurn=1", "monaStep=20", "monaGhost=1", "setBomb=21,22" + string.Concat(Enumerable.Repeat(",-1", 18)));
         Assert.True(p.Has("text Talk_Lines: １回休み"));
         Assert.Equal(1, Game_Main.plsleep[1]);
-        Assert.Single(Game_Main.bomb.Where(b => b != -1));
+        Assert.Single(Game_Main.bomb, b => b != -1);
         Assert.DoesNotContain(Game_Main.plstep[1], Game_Main.bomb);
     }
 

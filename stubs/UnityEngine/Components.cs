@@ -130,8 +130,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         LinuxPlayer,
-        WindowsPlayer,
-        OSXPlayer,
         Android,
         IPhonePlayer,
     }
@@ -148,7 +146,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Backspace,
         Return,
         Escape,
