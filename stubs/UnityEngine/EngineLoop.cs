@@ -70,11 +70,7 @@ namespace UnityEngine
             {
                 if (mb.started && Runs(mb)) mb.update?.Invoke();
             }
-            foreach (Object o in destroyQueue)
-            {
-                if (o is GameObject go) go.MarkDestroyed();
-                else if (o is Component c) { c.destroyed = true; c.gameObject.components.Remove(c); }
-            }
+            foreach (Object o in destroyQueue) ((GameObject)o).MarkDestroyed();
             destroyQueue.Clear();
             Sweep();
             if (pendingScene != null)
@@ -93,7 +89,7 @@ namespace UnityEngine
 
         private static bool Runs(MonoBehaviour mb)
         {
-            return !mb.destroyed && mb.enabled && !mb.gameObject.destroyed && mb.gameObject.activeInHierarchy;
+            return mb.enabled && !mb.gameObject.destroyed && mb.gameObject.activeInHierarchy;
         }
 
         private static void Sweep()
@@ -103,7 +99,7 @@ namespace UnityEngine
                 if (go.destroyed && go.transform.parent != null && !go.transform.parent.gameObject.destroyed) go.transform.parent = null;
             }
             objects.RemoveAll(go => go.destroyed);
-            behaviours.RemoveAll(mb => mb.destroyed || mb.gameObject.destroyed);
+            behaviours.RemoveAll(mb => mb.gameObject.destroyed);
         }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Object
     {
         public string name { get; set; } = "";
-        internal bool destroyed;
 
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj)
@@ -20,7 +19,7 @@ namespace UnityEngine
         /// <summary>Keeps the object's root, and so all under it, through scene loads.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? ((Component)target).gameObject;
+            GameObject go = (GameObject)target;
             while (go.transform.parent != null) go = go.transform.parent.gameObject;
             go.kept = true;
         }
@@ -35,6 +34,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool kept;
+        internal bool destroyed;
         private bool active = true;
 
         public Transform transform { get; }
