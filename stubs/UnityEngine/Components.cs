@@ -24,14 +24,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (GameObject go in EngineLoop.objects)
-                {
-                    if (go.destroyed || !go.activeInHierarchy) continue;
-                    foreach (Component c in go.components)
-                    {
-                        if (c is Camera cam && cam.enabled) return cam;
-                    }
-                }
+                foreach (Camera cam in EngineLoop.Live<Camera>()) return cam;
                 return null;
             }
         }
@@ -73,17 +66,10 @@ namespace UnityEngine
         /// <summary>The first enabled collider of an active object whose box holds the point.</summary>
         public static Collider2D OverlapPoint(Vector2 point)
         {
-            foreach (GameObject go in EngineLoop.objects)
+            foreach (Collider2D col in EngineLoop.Live<Collider2D>())
             {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                foreach (Component c in go.components)
-                {
-                    if (c is Collider2D col && col.enabled)
-                    {
-                        Vector3 p = go.transform.position;
-                        if (System.Math.Abs(point.x - p.x) < col.size.x / 2f && System.Math.Abs(point.y - p.y) < col.size.y / 2f) return col;
-                    }
-                }
+                Vector3 p = col.transform.position;
+                if (System.Math.Abs(point.x - p.x) < col.size.x / 2f && System.Math.Abs(point.y - p.y) < col.size.y / 2f) return col;
             }
             return null;
         }

@@ -87,6 +87,19 @@ namespace UnityEngine
             return objects.Exists(go => !go.destroyed && go.name == name);
         }
 
+        /// <summary>Enabled components of type T on active objects, in the order the objects were made.</summary>
+        internal static IEnumerable<T> Live<T>() where T : Behaviour
+        {
+            foreach (GameObject go in objects)
+            {
+                if (go.destroyed || !go.activeInHierarchy) continue;
+                foreach (Component c in go.components)
+                {
+                    if (c is T t && t.enabled) yield return t;
+                }
+            }
+        }
+
         private static bool Runs(MonoBehaviour mb)
         {
             return mb.enabled && !mb.gameObject.destroyed && mb.gameObject.activeInHierarchy;
