@@ -192,6 +192,14 @@ public static class Program
             g.myChr = Sprites("my", 4 * 23);
             g.mysubChr = Sprites("mysub", 22);
             g.effectChr = Sprites("effect", 11);
+            // The item box, 100 pixels to a unit: Game_Main places its slots in pixels.
+            Transform box = new GameObject("Select").transform.Find("ItemBox");
+            box.position = new Vector3(0f, -0.9f, 0f);
+            box.localScale = new Vector3(0.01f, 0.01f, 1f);
+            for (int i = 0; i < 4; i++) box.Find(i.ToString()).gameObject.AddComponent<Collider2D>().size = new Vector2(44f, 44f);
+            GameObject pad = new GameObject("GPad_Pause");
+            pad.transform.position = new Vector3(1.75f, 0.95f, 0f);
+            pad.AddComponent<Collider2D>().size = new Vector2(0.4f, 0.4f);
         };
         SceneManager.scenes["result"] = () =>
         {

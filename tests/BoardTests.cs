@@ -161,6 +161,23 @@ public class BoardTests
     }
 
     [Fact]
+    public void OnAPhoneTapsAlonePlayATurnAndPauseToLeave()
+    {
+        // 1080x2400 shows 270 pixels to a unit around (540, 1200): with one item the die slot is at
+        // (475, 957), the item at (605, 957), the pause pad at (1012, 1456).
+        string tap = "click 100 100; ";
+        Play p = new Play().Board("wait 60; click 605 957; wait 5; click 605 957; wait 50; " + tap + "wait 10; " + tap + "wait 200; click 1012 1456; wait 55; " +
+            tap + tap + tap + tap + "wait 20; " + tap + "until title 100", Person, "gikoItem=Dice2,None,None", "--platform", "Android", "--screen", "1080x2400");
+        Assert.True(p.Frame("text Talk_Lines: ダブルサイコロ") < p.Frame("se Sy_Decision_A"));
+        int stop = p.Frame("text Talk_Lines: サイコロを左から順に止めてね。");
+        int walk = p.Frame("se Pl_SpaceCount");
+        Assert.Equal(2, p.trace.Count(l => l.Contains("se Sy_Decision_A") && int.Parse(l.Split(' ')[0]) is int f && f > stop && f < walk));
+        Assert.Equal(1, p.Count("se Sy_Pause"));
+        Assert.Equal(1, p.Count("se Sy_Cancel"));
+        Assert.Equal(0, p.result);
+    }
+
+    [Fact]
     public void GameIsSavedAtEveryTurnAndContinues()
     {
         Play p = new Play().Board("wait 1500");

@@ -55,7 +55,7 @@ namespace UnityEngine
         public static int height = 320;
     }
 
-    /// <summary>A box of size world units, centred on its object's position.</summary>
+    /// <summary>A box of size times its object's world scale, centred on its object's position.</summary>
     public class Collider2D : Behaviour
     {
         public Vector2 size;
@@ -69,7 +69,8 @@ namespace UnityEngine
             foreach (Collider2D col in EngineLoop.Live<Collider2D>())
             {
                 Vector3 p = col.transform.position;
-                if (System.Math.Abs(point.x - p.x) < col.size.x / 2f && System.Math.Abs(point.y - p.y) < col.size.y / 2f) return col;
+                Vector3 s = col.transform.worldScale;
+                if (System.Math.Abs(point.x - p.x) < col.size.x * s.x / 2f && System.Math.Abs(point.y - p.y) < col.size.y * s.y / 2f) return col;
             }
             return null;
         }

@@ -135,7 +135,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Positions only: no rotation, and a parent's scale does not reach its children.</summary>
+    /// <summary>Position and scale, no rotation: a world position is the parent's position plus the parent's world scale times the local position.</summary>
     public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
@@ -157,9 +157,12 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parentTR == null ? localPosition : parentTR.position + localPosition;
-            set => localPosition = parentTR == null ? value : value - parentTR.position;
+            get => parentTR == null ? localPosition : parentTR.position + Vector3.Scale(parentTR.worldScale, localPosition);
+            set => localPosition = parentTR == null ? value : Vector3.Unscale(value - parentTR.position, parentTR.worldScale);
         }
+
+        /// <summary>Its own scale times its parents'.</summary>
+        internal Vector3 worldScale => parentTR == null ? localScale : Vector3.Scale(parentTR.worldScale, localScale);
 
         /// <summary>The child of that name, or a new empty one where the scene has none.</summary>
         public Transform Find(string n)
