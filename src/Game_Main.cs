@@ -360,7 +360,7 @@ public class Game_Main : MonoBehaviour
 		escapebtncnt = 0;
 		Random.State state = Random.state;
 		// The generator is reseeded with a fixed value so that random choices made while building
-		// the field, such as the top tiles on stage 7, come out the same on every load of a stage.
+		// the field, such as the random chips on stage 7, come out the same on every load of a stage.
 		// The caller's state is saved on the line before and put back after the field and objects
 		// are placed, so dice and item rolls later on are not affected by the fixed seed.
 		Random.InitState(-299792458);
@@ -553,9 +553,9 @@ public class Game_Main : MonoBehaviour
 						case 0:
 						case 1:
 						{
-							// Base chip 4 or 13, adjusted toward the edges: +3 when the cell above
-							// differs, -3 below, -1 to the left, +1 to the right. For example, the
-							// top-left chip of a kind 0 cell under a different cell, with a
+							// Base chip 4 or 13, adjusted toward the edges: +3 when the cell below
+							// differs, -3 above, -1 to the left, +1 to the right. For example, the
+							// bottom-left chip of a kind 0 cell over a different cell, with a
 							// different left neighbour, gets 4+3-1 = 6. Neighbours of kind 5 or
 							// more do not count as edges here.
 							int num60 = 4 + list[num16 * fldw / 2 + num17][0] * 9;
@@ -1539,8 +1539,8 @@ public class Game_Main : MonoBehaviour
 				{
 					rstopturn[turn]++;
 				}
-				// The turn skips players already on the goal square. The game ends before all four
-				// have finished, so this loop always finds someone.
+				// The turn skips players already on the goal square. The game ends only once all four
+				// have finished, so this loop always finds someone, at worst the sleeper again.
 				do
 				{
 					turn = (turn + 1) % 4;
