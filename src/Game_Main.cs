@@ -247,29 +247,29 @@ public class Game_Main : MonoBehaviour
 
 	private void Start()
 	{
-		Transform[] array = new Transform[2];
-		System.Collections.Generic.List<int[]> list = new System.Collections.Generic.List<int[]>(16384);
-		array[0] = GameObject.Find("Select").transform;
-		array[1] = array[0].Find("ItemBox");
-		itemcursorTR = array[1].Find("Cursor");
+		Transform[] groupTR = new Transform[2];
+		System.Collections.Generic.List<int[]> cells = new System.Collections.Generic.List<int[]>(16384);
+		groupTR[0] = GameObject.Find("Select").transform;
+		groupTR[1] = groupTR[0].Find("ItemBox");
+		itemcursorTR = groupTR[1].Find("Cursor");
 		itemcursorSR = itemcursorTR.GetComponent<SpriteRenderer>();
 		for (int i = 0; i < 4; i++)
 		{
-			itemboxTR[i] = array[1].Find(i.ToString());
+			itemboxTR[i] = groupTR[1].Find(i.ToString());
 			itemboxSR[i * 2] = itemboxTR[i].GetComponent<SpriteRenderer>();
 			itemboxSR[i * 2 + 1] = itemboxTR[i].Find("Locked").GetComponent<SpriteRenderer>();
 		}
-		array[1] = array[0].Find("Dice");
+		groupTR[1] = groupTR[0].Find("Dice");
 		for (int j = 0; j < 4; j++)
 		{
-			diceTR[j] = array[1].Find(j.ToString());
+			diceTR[j] = groupTR[1].Find(j.ToString());
 			diceSR[j * 2] = diceTR[j].Find("Num").GetComponent<SpriteRenderer>();
 			diceSR[j * 2 + 1] = diceTR[j].GetComponent<SpriteRenderer>();
 		}
-		array[1] = array[0].Find("Step");
+		groupTR[1] = groupTR[0].Find("Step");
 		for (int k = 0; k < 2; k++)
 		{
-			stepTR[k] = array[1].Find(k.ToString());
+			stepTR[k] = groupTR[1].Find(k.ToString());
 			stepSR[k] = stepTR[k].GetComponent<SpriteRenderer>();
 		}
 		scpTR = GameObject.Find("ScrollParent").transform;
@@ -294,19 +294,19 @@ public class Game_Main : MonoBehaviour
 		talkGO[0] = GameObject.Find("Talk_Parent");
 		talkGO[1] = GameObject.Find("Talk_Canvas");
 		talkTX = talkGO[1].transform.Find("Talk_Lines").GetComponent<Text>();
-		for (int num2 = 0; num2 < 4; num2++)
+		for (int i = 0; i < 4; i++)
 		{
-			array[0] = GameObject.Find("UI_" + num2).transform;
-			uiplcomSR[num2] = array[0].Find("Chara").Find("PlCom").GetComponent<SpriteRenderer>();
-			uirankSR[num2] = array[0].Find("Rank").Find("0").GetComponent<SpriteRenderer>();
-			uispacegoalSR[num2] = array[0].Find("Step").GetComponent<SpriteRenderer>();
-			for (int num3 = 0; num3 < 3; num3++)
+			groupTR[0] = GameObject.Find("UI_" + i).transform;
+			uiplcomSR[i] = groupTR[0].Find("Chara").Find("PlCom").GetComponent<SpriteRenderer>();
+			uirankSR[i] = groupTR[0].Find("Rank").Find("0").GetComponent<SpriteRenderer>();
+			uispacegoalSR[i] = groupTR[0].Find("Step").GetComponent<SpriteRenderer>();
+			for (int j = 0; j < 3; j++)
 			{
-				uistepSR[num2 * 3 + num3] = array[0].Find("Step").Find(num3.ToString()).GetComponent<SpriteRenderer>();
+				uistepSR[i * 3 + j] = groupTR[0].Find("Step").Find(j.ToString()).GetComponent<SpriteRenderer>();
 			}
-			for (int num4 = 0; num4 < 3; num4++)
+			for (int j = 0; j < 3; j++)
 			{
-				uiitemSR[num2 * 3 + num4] = array[0].Find("Item").Find(num4.ToString()).GetComponent<SpriteRenderer>();
+				uiitemSR[i * 3 + j] = groupTR[0].Find("Item").Find(j.ToString()).GetComponent<SpriteRenderer>();
 			}
 		}
 		uiturnTR = GameObject.Find("UI_Turn").transform;
@@ -318,15 +318,15 @@ public class Game_Main : MonoBehaviour
 		mmbackTR = mmTR.Find("Mm_DistG");
 		mmstartTR = mmTR.Find("Mm_Start");
 		mmgoalTR = mmTR.Find("Mm_Goal");
-		for (int num5 = 0; num5 < 4; num5++)
+		for (int i = 0; i < 4; i++)
 		{
-			mmmyTR[num5] = mmTR.Find("Mm_" + (num5 + 1) + "P");
-			mmmySR[num5] = mmmyTR[num5].GetComponent<SpriteRenderer>();
+			mmmyTR[i] = mmTR.Find("Mm_" + (i + 1) + "P");
+			mmmySR[i] = mmmyTR[i].GetComponent<SpriteRenderer>();
 		}
 		mmroadMRP = mmTR.Find("Mm_RoadParent").GetComponent<MmRoadParent>();
-		for (int num6 = 0; num6 < 4; num6++)
+		for (int i = 0; i < 4; i++)
 		{
-			itembtnCol[num6] = itemboxTR[num6].GetComponent<Collider2D>();
+			itembtnCol[i] = itemboxTR[i].GetComponent<Collider2D>();
 		}
 		pausebtnCol = GameObject.Find("GPad_Pause").GetComponent<Collider2D>();
 		soundM = GameObject.Find("SoundManager").GetComponent<SoundManager>();
@@ -335,9 +335,9 @@ public class Game_Main : MonoBehaviour
 		pauseflag = false;
 		pausecnt = -25;
 		fastloop = false;
-		for (int num7 = 0; num7 < 2; num7++)
+		for (int i = 0; i < 2; i++)
 		{
-			center[num7] = turn;
+			center[i] = turn;
 		}
 		cursor = 0;
 		useitem = Enum.Items.Dice;
@@ -345,17 +345,17 @@ public class Game_Main : MonoBehaviour
 		target = 0;
 		targetblock = false;
 		snatchitem = Enum.Items.None;
-		for (int num8 = 0; num8 < 4; num8++)
+		for (int i = 0; i < 4; i++)
 		{
-			dice[num8] = 0;
+			dice[i] = 0;
 		}
 		dicecnt = 0;
 		steprest = 0;
 		plstepold = 0;
 		traped = false;
-		for (int num9 = 0; num9 < 2; num9++)
+		for (int i = 0; i < 2; i++)
 		{
-			arrowkeytime[num9] = -1;
+			arrowkeytime[i] = -1;
 		}
 		escapebtncnt = 0;
 		Random.State state = Random.state;
@@ -364,7 +364,7 @@ public class Game_Main : MonoBehaviour
 		// The caller's state is saved on the line before and put back after the field and objects
 		// are placed, so dice and item rolls later on are not affected by the fixed seed.
 		Random.InitState(-299792458);
-		list.Clear();
+		cells.Clear();
 		fld.Clear();
 		objnum.Clear();
 		objx.Clear();
@@ -372,31 +372,31 @@ public class Game_Main : MonoBehaviour
 		csvCB.CSVRead("Stages/f" + stage);
 		fldw = int.Parse(csvCB.csvDatas[0][1]);
 		fldh = int.Parse(csvCB.csvDatas[0][2]);
-		for (int num10 = 0; num10 < fldh; num10++)
+		for (int y = 0; y < fldh; y++)
 		{
-			for (int num11 = 0; num11 < fldw; num11++)
+			for (int x = 0; x < fldw; x++)
 			{
-				list.Add(new int[2]);
+				cells.Add(new int[2]);
 			}
 		}
-		for (int num12 = 0; num12 < fldh; num12++)
+		for (int y = 0; y < fldh; y++)
 		{
-			for (int num13 = 0; num13 < fldw; num13++)
+			for (int x = 0; x < fldw; x++)
 			{
-				// CSV rows are stored top to bottom. The row is flipped so that list row 0 is the
+				// CSV rows are stored top to bottom. The row is flipped so that cells row 0 is the
 				// bottom of the stage, and +1 skips the header row. Each cell uses three columns:
 				// the tile kind at +1 and the object id at +2.
-				list[num12 * fldw + num13][0] = int.Parse(csvCB.csvDatas[fldh - 1 - num12 + 1][num13 * 3 + 1]);
-				list[num12 * fldw + num13][1] = int.Parse(csvCB.csvDatas[fldh - 1 - num12 + 1][num13 * 3 + 2]);
+				cells[y * fldw + x][0] = int.Parse(csvCB.csvDatas[fldh - 1 - y + 1][x * 3 + 1]);
+				cells[y * fldw + x][1] = int.Parse(csvCB.csvDatas[fldh - 1 - y + 1][x * 3 + 2]);
 			}
 		}
 		// Every CSV cell becomes a 2x2 block of chips, so the chip field has twice the width and
 		// height.
 		fldw *= 2;
 		fldh *= 2;
-		for (int num14 = 0; num14 < fldh; num14++)
+		for (int y = 0; y < fldh; y++)
 		{
-			for (int num15 = 0; num15 < fldw; num15++)
+			for (int x = 0; x < fldw; x++)
 			{
 				fld.Add(0);
 			}
@@ -406,43 +406,43 @@ public class Game_Main : MonoBehaviour
 		bgBGP.PrioBG(1);
 		objectOP.folder = 0;
 		objectOP.ChangeScr(stage);
-		for (int num16 = 0; num16 < fldh / 2; num16++)
+		for (int y = 0; y < fldh / 2; y++)
 		{
-			for (int num17 = 0; num17 < fldw / 2; num17++)
+			for (int x = 0; x < fldw / 2; x++)
 			{
-				int num18 = 0;
+				int chip = 0;
 				int num19 = stage;
 				if (num19 != 1)
 				{
 					if (num19 == 6 || num19 == 7)
 					{
-						switch (list[num16 * fldw / 2 + num17][0])
+						switch (cells[y * fldw / 2 + x][0])
 						{
 						case 0:
-							for (int num29 = 0; num29 < 2; num29++)
+							for (int dy = 0; dy < 2; dy++)
 							{
-								for (int num30 = 0; num30 < 2; num30++)
+								for (int dx = 0; dx < 2; dx++)
 								{
-									fld[(num16 * 2 + num29) * fldw + (num17 * 2 + num30)] = 2 - num29 * 2 + num30;
+									fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 2 - dy * 2 + dx;
 								}
 							}
 							break;
 						case 1:
-							if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] == 0)
+							if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] == 0)
 							{
-								for (int num31 = 0; num31 < 2; num31++)
+								for (int dx = 0; dx < 2; dx++)
 								{
-									fld[(num16 * 2 + 1) * fldw + (num17 * 2 + num31)] = 4 + num31;
-									fld[num16 * 2 * fldw + (num17 * 2 + num31)] = 6;
+									fld[(y * 2 + 1) * fldw + (x * 2 + dx)] = 4 + dx;
+									fld[y * 2 * fldw + (x * 2 + dx)] = 6;
 								}
 							}
 							else
 							{
-								for (int num32 = 0; num32 < 2; num32++)
+								for (int dy = 0; dy < 2; dy++)
 								{
-									for (int num33 = 0; num33 < 2; num33++)
+									for (int dx = 0; dx < 2; dx++)
 									{
-										fld[(num16 * 2 + num32) * fldw + (num17 * 2 + num33)] = 6;
+										fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 6;
 									}
 								}
 							}
@@ -451,56 +451,56 @@ public class Game_Main : MonoBehaviour
 							switch (stage)
 							{
 							case 6:
-								if (num16 >= 1 && list[(num16 - 1) * fldw / 2 + num17][0] == 1)
+								if (y >= 1 && cells[(y - 1) * fldw / 2 + x][0] == 1)
 								{
-									for (int num52 = 0; num52 < 2; num52++)
+									for (int dy = 0; dy < 2; dy++)
 									{
-										for (int num53 = 0; num53 < 2; num53++)
+										for (int dx = 0; dx < 2; dx++)
 										{
-											fld[(num16 * 2 + num52) * fldw + (num17 * 2 + num53)] = 7 + num52;
+											fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 7 + dy;
 										}
 									}
 								}
-								else if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] == 1)
+								else if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] == 1)
 								{
-									for (int num54 = 0; num54 < 2; num54++)
+									for (int dy = 0; dy < 2; dy++)
 									{
-										for (int num55 = 0; num55 < 2; num55++)
+										for (int dx = 0; dx < 2; dx++)
 										{
-											fld[(num16 * 2 + num54) * fldw + (num17 * 2 + num55)] = 8 + num54;
+											fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 8 + dy;
 										}
 									}
 								}
-								else if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] == 3)
+								else if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] == 3)
 								{
-									for (int num56 = 0; num56 < 2; num56++)
+									for (int dy = 0; dy < 2; dy++)
 									{
-										for (int num57 = 0; num57 < 2; num57++)
+										for (int dx = 0; dx < 2; dx++)
 										{
-											fld[(num16 * 2 + num56) * fldw + (num17 * 2 + num57)] = 8 + num56 * 2;
+											fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 8 + dy * 2;
 										}
 									}
 								}
 								else
 								{
-									for (int num58 = 0; num58 < 2; num58++)
+									for (int dy = 0; dy < 2; dy++)
 									{
-										for (int num59 = 0; num59 < 2; num59++)
+										for (int dx = 0; dx < 2; dx++)
 										{
-											fld[(num16 * 2 + num58) * fldw + (num17 * 2 + num59)] = 8;
+											fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 8;
 										}
 									}
 								}
 								break;
 							case 7:
-								for (int num26 = 0; num26 < 2; num26++)
+								for (int dy = 0; dy < 2; dy++)
 								{
-									for (int num27 = 0; num27 < 2; num27++)
+									for (int dx = 0; dx < 2; dx++)
 									{
-										fld[(num16 * 2 + num26) * fldw + (num17 * 2 + num27)] = 6;
+										fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 6;
 									}
 								}
-								fld[num16 * 2 * fldw + num17 * 2] = 7;
+								fld[y * 2 * fldw + x * 2] = 7;
 								break;
 							}
 							break;
@@ -508,37 +508,37 @@ public class Game_Main : MonoBehaviour
 							switch (stage)
 							{
 							case 6:
-								for (int num28 = 0; num28 < 2; num28++)
+								for (int dy = 0; dy < 2; dy++)
 								{
-									for (int num42 = 0; num42 < 2; num42++)
+									for (int dx = 0; dx < 2; dx++)
 									{
-										fld[(num16 * 2 + num28) * fldw + (num17 * 2 + num42)] = 11;
+										fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 11;
 									}
 								}
 								break;
 							case 7:
 							{
-								if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] == 0)
+								if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] == 0)
 								{
-									for (int num39 = 0; num39 < 2; num39++)
+									for (int dx = 0; dx < 2; dx++)
 									{
-										fld[(num16 * 2 + 1) * fldw + (num17 * 2 + num39)] = 4 + num39;
+										fld[(y * 2 + 1) * fldw + (x * 2 + dx)] = 4 + dx;
 									}
 								}
 								else
 								{
-									for (int num40 = 0; num40 < 2; num40++)
+									for (int dx = 0; dx < 2; dx++)
 									{
-										fld[(num16 * 2 + 1) * fldw + (num17 * 2 + num40)] = 6;
+										fld[(y * 2 + 1) * fldw + (x * 2 + dx)] = 6;
 									}
 								}
-								int num41 = Random.Range(0, 16);
-								for (int num44 = 0; num44 < 2; num44++)
+								int draw = Random.Range(0, 16);
+								for (int dx = 0; dx < 2; dx++)
 								{
 									// Picks two digits of a base-4 draw: division by 4 for the
 									// left chip and by 1 for the right. For example, a draw of 13
 									// gives 8+3 = 11 on the left and 8+1 = 9 on the right.
-									fld[num16 * 2 * fldw + (num17 * 2 + num44)] = 8 + num41 / (4 - num44 * 3) % 4;
+									fld[y * 2 * fldw + (x * 2 + dx)] = 8 + draw / (4 - dx * 3) % 4;
 								}
 								break;
 							}
@@ -548,7 +548,7 @@ public class Game_Main : MonoBehaviour
 					}
 					else
 					{
-						switch (list[num16 * fldw / 2 + num17][0])
+						switch (cells[y * fldw / 2 + x][0])
 						{
 						case 0:
 						case 1:
@@ -558,47 +558,47 @@ public class Game_Main : MonoBehaviour
 							// bottom-left chip of a kind 0 cell over a different cell, with a
 							// different left neighbour, gets 4+3-1 = 6. Neighbours of kind 5 or
 							// more do not count as edges here.
-							int num60 = 4 + list[num16 * fldw / 2 + num17][0] * 9;
-							num18 = num60;
-							if (num16 > 0 && list[(num16 - 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0] && list[(num16 - 1) * fldw / 2 + num17][0] < 5)
+							int basechip = 4 + cells[y * fldw / 2 + x][0] * 9;
+							chip = basechip;
+							if (y > 0 && cells[(y - 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0] && cells[(y - 1) * fldw / 2 + x][0] < 5)
 							{
-								num18 += 3;
+								chip += 3;
 							}
-							if (num17 > 0 && list[num16 * fldw / 2 + num17 - 1][0] != list[num16 * fldw / 2 + num17][0] && list[num16 * fldw / 2 + num17 - 1][0] < 5)
+							if (x > 0 && cells[y * fldw / 2 + x - 1][0] != cells[y * fldw / 2 + x][0] && cells[y * fldw / 2 + x - 1][0] < 5)
 							{
-								num18--;
+								chip--;
 							}
-							fld[num16 * 2 * fldw + num17 * 2] = num18;
-							num18 = num60;
-							if (num16 > 0 && list[(num16 - 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0] && list[(num16 - 1) * fldw / 2 + num17][0] < 5)
+							fld[y * 2 * fldw + x * 2] = chip;
+							chip = basechip;
+							if (y > 0 && cells[(y - 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0] && cells[(y - 1) * fldw / 2 + x][0] < 5)
 							{
-								num18 += 3;
+								chip += 3;
 							}
-							if (num17 < fldw / 2 - 1 && list[num16 * fldw / 2 + num17 + 1][0] != list[num16 * fldw / 2 + num17][0] && list[num16 * fldw / 2 + num17 + 1][0] < 5)
+							if (x < fldw / 2 - 1 && cells[y * fldw / 2 + x + 1][0] != cells[y * fldw / 2 + x][0] && cells[y * fldw / 2 + x + 1][0] < 5)
 							{
-								num18++;
+								chip++;
 							}
-							fld[num16 * 2 * fldw + (num17 * 2 + 1)] = num18;
-							num18 = num60;
-							if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0] && list[(num16 + 1) * fldw / 2 + num17][0] < 5)
+							fld[y * 2 * fldw + (x * 2 + 1)] = chip;
+							chip = basechip;
+							if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0] && cells[(y + 1) * fldw / 2 + x][0] < 5)
 							{
-								num18 -= 3;
+								chip -= 3;
 							}
-							if (num17 > 0 && list[num16 * fldw / 2 + num17 - 1][0] != list[num16 * fldw / 2 + num17][0] && list[num16 * fldw / 2 + num17 - 1][0] < 5)
+							if (x > 0 && cells[y * fldw / 2 + x - 1][0] != cells[y * fldw / 2 + x][0] && cells[y * fldw / 2 + x - 1][0] < 5)
 							{
-								num18--;
+								chip--;
 							}
-							fld[(num16 * 2 + 1) * fldw + num17 * 2] = num18;
-							num18 = num60;
-							if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0] && list[(num16 + 1) * fldw / 2 + num17][0] < 5)
+							fld[(y * 2 + 1) * fldw + x * 2] = chip;
+							chip = basechip;
+							if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0] && cells[(y + 1) * fldw / 2 + x][0] < 5)
 							{
-								num18 -= 3;
+								chip -= 3;
 							}
-							if (num17 < fldw / 2 - 1 && list[num16 * fldw / 2 + num17 + 1][0] != list[num16 * fldw / 2 + num17][0] && list[num16 * fldw / 2 + num17 + 1][0] < 5)
+							if (x < fldw / 2 - 1 && cells[y * fldw / 2 + x + 1][0] != cells[y * fldw / 2 + x][0] && cells[y * fldw / 2 + x + 1][0] < 5)
 							{
-								num18++;
+								chip++;
 							}
-							fld[(num16 * 2 + 1) * fldw + (num17 * 2 + 1)] = num18;
+							fld[(y * 2 + 1) * fldw + (x * 2 + 1)] = chip;
 							break;
 						}
 						case 2:
@@ -607,46 +607,46 @@ public class Game_Main : MonoBehaviour
 							case 0:
 							case 2:
 							case 3:
-								if (num16 < fldh / 2 - 1 && (list[(num16 + 1) * fldw / 2 + num17][0] == 1 || list[(num16 + 1) * fldw / 2 + num17][0] == 6))
+								if (y < fldh / 2 - 1 && (cells[(y + 1) * fldw / 2 + x][0] == 1 || cells[(y + 1) * fldw / 2 + x][0] == 6))
 								{
-									for (int num61 = 0; num61 < 2; num61++)
+									for (int dy = 0; dy < 2; dy++)
 									{
-										for (int num62 = 0; num62 < 2; num62++)
+										for (int dx = 0; dx < 2; dx++)
 										{
-											fld[(num16 * 2 + num61) * fldw + (num17 * 2 + num62)] = 18 + num61;
+											fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 18 + dy;
 										}
 									}
 								}
 								else
 								{
-									for (int num63 = 0; num63 < 2; num63++)
+									for (int dy = 0; dy < 2; dy++)
 									{
-										for (int num64 = 0; num64 < 2; num64++)
+										for (int dx = 0; dx < 2; dx++)
 										{
-											fld[(num16 * 2 + num63) * fldw + (num17 * 2 + num64)] = 18;
+											fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 18;
 										}
 									}
 								}
 								break;
 							case 4:
 							case 5:
-								if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] == 4)
+								if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] == 4)
 								{
-									for (int num65 = 0; num65 < 2; num65++)
+									for (int dy = 0; dy < 2; dy++)
 									{
-										for (int num68 = 0; num68 < 2; num68++)
+										for (int dx = 0; dx < 2; dx++)
 										{
-											fld[(num16 * 2 + num65) * fldw + (num17 * 2 + num68)] = 19;
+											fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 19;
 										}
 									}
 								}
 								else
 								{
-									for (int num69 = 0; num69 < 2; num69++)
+									for (int dy = 0; dy < 2; dy++)
 									{
-										for (int num70 = 0; num70 < 2; num70++)
+										for (int dx = 0; dx < 2; dx++)
 										{
-											fld[(num16 * 2 + num69) * fldw + (num17 * 2 + num70)] = 18;
+											fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 18;
 										}
 									}
 								}
@@ -655,22 +655,22 @@ public class Game_Main : MonoBehaviour
 							break;
 						case 3:
 						{
-							for (int num66 = 0; num66 < 2; num66++)
+							for (int dy = 0; dy < 2; dy++)
 							{
-								for (int num67 = 0; num67 < 2; num67++)
+								for (int dx = 0; dx < 2; dx++)
 								{
-									fld[(num16 * 2 + num66) * fldw + (num17 * 2 + num67)] = 20 + num67;
+									fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 20 + dx;
 								}
 							}
 							break;
 						}
 						case 4:
 						{
-							for (int num55 = 0; num55 < 2; num55++)
+							for (int dy = 0; dy < 2; dy++)
 							{
-								for (int num56 = 0; num56 < 2; num56++)
+								for (int dx = 0; dx < 2; dx++)
 								{
-									fld[(num16 * 2 + num55) * fldw + (num17 * 2 + num56)] = 23 - num55;
+									fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 23 - dy;
 								}
 							}
 							break;
@@ -678,113 +678,113 @@ public class Game_Main : MonoBehaviour
 						case 5:
 						case 6:
 						{
-							int num47 = 4 + (list[num16 * fldw / 2 + num17][0] - 5) * 9;
-							num18 = num47;
-							if (num16 > 0 && list[(num16 - 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0] && list[(num16 - 1) * fldw / 2 + num17][0] < 7)
+							int basechip = 4 + (cells[y * fldw / 2 + x][0] - 5) * 9;
+							chip = basechip;
+							if (y > 0 && cells[(y - 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0] && cells[(y - 1) * fldw / 2 + x][0] < 7)
 							{
-								num18 += 3;
+								chip += 3;
 							}
-							if (num17 > 0 && list[num16 * fldw / 2 + num17 - 1][0] != list[num16 * fldw / 2 + num17][0] && list[num16 * fldw / 2 + num17 - 1][0] < 7)
+							if (x > 0 && cells[y * fldw / 2 + x - 1][0] != cells[y * fldw / 2 + x][0] && cells[y * fldw / 2 + x - 1][0] < 7)
 							{
-								num18--;
+								chip--;
 							}
-							fld[num16 * 2 * fldw + num17 * 2] = num18;
-							num18 = num47;
-							if (num16 > 0 && list[(num16 - 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0] && list[(num16 - 1) * fldw / 2 + num17][0] < 7)
+							fld[y * 2 * fldw + x * 2] = chip;
+							chip = basechip;
+							if (y > 0 && cells[(y - 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0] && cells[(y - 1) * fldw / 2 + x][0] < 7)
 							{
-								num18 += 3;
+								chip += 3;
 							}
-							if (num17 < fldw / 2 - 1 && list[num16 * fldw / 2 + num17 + 1][0] != list[num16 * fldw / 2 + num17][0] && list[num16 * fldw / 2 + num17 + 1][0] < 7)
+							if (x < fldw / 2 - 1 && cells[y * fldw / 2 + x + 1][0] != cells[y * fldw / 2 + x][0] && cells[y * fldw / 2 + x + 1][0] < 7)
 							{
-								num18++;
+								chip++;
 							}
-							fld[num16 * 2 * fldw + (num17 * 2 + 1)] = num18;
-							num18 = num47;
-							if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0] && list[(num16 + 1) * fldw / 2 + num17][0] < 7)
+							fld[y * 2 * fldw + (x * 2 + 1)] = chip;
+							chip = basechip;
+							if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0] && cells[(y + 1) * fldw / 2 + x][0] < 7)
 							{
-								num18 -= 3;
+								chip -= 3;
 							}
-							if (num17 > 0 && list[num16 * fldw / 2 + num17 - 1][0] != list[num16 * fldw / 2 + num17][0] && list[num16 * fldw / 2 + num17 - 1][0] < 7)
+							if (x > 0 && cells[y * fldw / 2 + x - 1][0] != cells[y * fldw / 2 + x][0] && cells[y * fldw / 2 + x - 1][0] < 7)
 							{
-								num18--;
+								chip--;
 							}
-							fld[(num16 * 2 + 1) * fldw + num17 * 2] = num18;
-							num18 = num47;
-							if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0] && list[(num16 + 1) * fldw / 2 + num17][0] < 7)
+							fld[(y * 2 + 1) * fldw + x * 2] = chip;
+							chip = basechip;
+							if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0] && cells[(y + 1) * fldw / 2 + x][0] < 7)
 							{
-								num18 -= 3;
+								chip -= 3;
 							}
-							if (num17 < fldw / 2 - 1 && list[num16 * fldw / 2 + num17 + 1][0] != list[num16 * fldw / 2 + num17][0] && list[num16 * fldw / 2 + num17 + 1][0] < 7)
+							if (x < fldw / 2 - 1 && cells[y * fldw / 2 + x + 1][0] != cells[y * fldw / 2 + x][0] && cells[y * fldw / 2 + x + 1][0] < 7)
 							{
-								num18++;
+								chip++;
 							}
-							fld[(num16 * 2 + 1) * fldw + (num17 * 2 + 1)] = num18;
+							fld[(y * 2 + 1) * fldw + (x * 2 + 1)] = chip;
 							break;
 						}
 						case 7:
 						case 8:
 						{
-							int num45 = 4 + (list[num16 * fldw / 2 + num17][0] - 7) * 9;
-							num18 = num45;
-							if (num16 > 0 && list[(num16 - 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0])
+							int basechip = 4 + (cells[y * fldw / 2 + x][0] - 7) * 9;
+							chip = basechip;
+							if (y > 0 && cells[(y - 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0])
 							{
-								num18 += 3;
+								chip += 3;
 							}
-							if (num17 > 0 && list[num16 * fldw / 2 + num17 - 1][0] != list[num16 * fldw / 2 + num17][0])
+							if (x > 0 && cells[y * fldw / 2 + x - 1][0] != cells[y * fldw / 2 + x][0])
 							{
-								num18--;
+								chip--;
 							}
-							fld[num16 * 2 * fldw + num17 * 2] = num18;
-							num18 = num45;
-							if (num16 > 0 && list[(num16 - 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0])
+							fld[y * 2 * fldw + x * 2] = chip;
+							chip = basechip;
+							if (y > 0 && cells[(y - 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0])
 							{
-								num18 += 3;
+								chip += 3;
 							}
-							if (num17 < fldw / 2 - 1 && list[num16 * fldw / 2 + num17 + 1][0] != list[num16 * fldw / 2 + num17][0])
+							if (x < fldw / 2 - 1 && cells[y * fldw / 2 + x + 1][0] != cells[y * fldw / 2 + x][0])
 							{
-								num18++;
+								chip++;
 							}
-							fld[num16 * 2 * fldw + (num17 * 2 + 1)] = num18;
-							num18 = num45;
-							if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0])
+							fld[y * 2 * fldw + (x * 2 + 1)] = chip;
+							chip = basechip;
+							if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0])
 							{
-								num18 -= 3;
+								chip -= 3;
 							}
-							if (num17 > 0 && list[num16 * fldw / 2 + num17 - 1][0] != list[num16 * fldw / 2 + num17][0])
+							if (x > 0 && cells[y * fldw / 2 + x - 1][0] != cells[y * fldw / 2 + x][0])
 							{
-								num18--;
+								chip--;
 							}
-							fld[(num16 * 2 + 1) * fldw + num17 * 2] = num18;
-							num18 = num45;
-							if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0])
+							fld[(y * 2 + 1) * fldw + x * 2] = chip;
+							chip = basechip;
+							if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0])
 							{
-								num18 -= 3;
+								chip -= 3;
 							}
-							if (num17 < fldw / 2 - 1 && list[num16 * fldw / 2 + num17 + 1][0] != list[num16 * fldw / 2 + num17][0])
+							if (x < fldw / 2 - 1 && cells[y * fldw / 2 + x + 1][0] != cells[y * fldw / 2 + x][0])
 							{
-								num18++;
+								chip++;
 							}
-							fld[(num16 * 2 + 1) * fldw + (num17 * 2 + 1)] = num18;
+							fld[(y * 2 + 1) * fldw + (x * 2 + 1)] = chip;
 							break;
 						}
 						case 9:
 						{
-							for (int num52 = 0; num52 < 2; num52++)
+							for (int dy = 0; dy < 2; dy++)
 							{
-								for (int num53 = 0; num53 < 2; num53++)
+								for (int dx = 0; dx < 2; dx++)
 								{
-									fld[(num16 * 2 + num52) * fldw + (num17 * 2 + num53)] = 24;
+									fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 24;
 								}
 							}
 							break;
 						}
 						case 10:
 						{
-							for (int num47 = 0; num47 < 2; num47++)
+							for (int dy = 0; dy < 2; dy++)
 							{
-								for (int num48 = 0; num48 < 2; num48++)
+								for (int dx = 0; dx < 2; dx++)
 								{
-									fld[(num16 * 2 + num47) * fldw + (num17 * 2 + num48)] = 25 + num47;
+									fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 25 + dy;
 								}
 							}
 							break;
@@ -794,156 +794,156 @@ public class Game_Main : MonoBehaviour
 				}
 				else
 				{
-					switch (list[num16 * fldw / 2 + num17][0])
+					switch (cells[y * fldw / 2 + x][0])
 					{
 					case 0:
 					{
-						int num25 = 4;
-						num18 = num25;
-						if (num16 > 0 && list[(num16 - 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0])
+						int basechip = 4;
+						chip = basechip;
+						if (y > 0 && cells[(y - 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0])
 						{
-							num18 += 3;
+							chip += 3;
 						}
-						if (num17 > 0 && list[num16 * fldw / 2 + num17 - 1][0] != list[num16 * fldw / 2 + num17][0])
+						if (x > 0 && cells[y * fldw / 2 + x - 1][0] != cells[y * fldw / 2 + x][0])
 						{
-							num18--;
+							chip--;
 						}
-						fld[num16 * 2 * fldw + num17 * 2] = num18;
-						num18 = num25;
-						if (num16 > 0 && list[(num16 - 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0])
+						fld[y * 2 * fldw + x * 2] = chip;
+						chip = basechip;
+						if (y > 0 && cells[(y - 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0])
 						{
-							num18 += 3;
+							chip += 3;
 						}
-						if (num17 < fldw / 2 - 1 && list[num16 * fldw / 2 + num17 + 1][0] != list[num16 * fldw / 2 + num17][0])
+						if (x < fldw / 2 - 1 && cells[y * fldw / 2 + x + 1][0] != cells[y * fldw / 2 + x][0])
 						{
-							num18++;
+							chip++;
 						}
-						fld[num16 * 2 * fldw + (num17 * 2 + 1)] = num18;
-						num18 = num25;
-						if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0])
+						fld[y * 2 * fldw + (x * 2 + 1)] = chip;
+						chip = basechip;
+						if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0])
 						{
-							num18 -= 3;
+							chip -= 3;
 						}
-						if (num17 > 0 && list[num16 * fldw / 2 + num17 - 1][0] != list[num16 * fldw / 2 + num17][0])
+						if (x > 0 && cells[y * fldw / 2 + x - 1][0] != cells[y * fldw / 2 + x][0])
 						{
-							num18--;
+							chip--;
 						}
-						fld[(num16 * 2 + 1) * fldw + num17 * 2] = num18;
-						num18 = num25;
-						if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] != list[num16 * fldw / 2 + num17][0])
+						fld[(y * 2 + 1) * fldw + x * 2] = chip;
+						chip = basechip;
+						if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] != cells[y * fldw / 2 + x][0])
 						{
-							num18 -= 3;
+							chip -= 3;
 						}
-						if (num17 < fldw / 2 - 1 && list[num16 * fldw / 2 + num17 + 1][0] != list[num16 * fldw / 2 + num17][0])
+						if (x < fldw / 2 - 1 && cells[y * fldw / 2 + x + 1][0] != cells[y * fldw / 2 + x][0])
 						{
-							num18++;
+							chip++;
 						}
-						fld[(num16 * 2 + 1) * fldw + (num17 * 2 + 1)] = num18;
+						fld[(y * 2 + 1) * fldw + (x * 2 + 1)] = chip;
 						break;
 					}
 					case 1:
 					{
-						int num35 = 13;
-						num18 = num35;
-						if (num16 > 0 && list[(num16 - 1) * fldw / 2 + num17][0] >= 2)
+						int basechip = 13;
+						chip = basechip;
+						if (y > 0 && cells[(y - 1) * fldw / 2 + x][0] >= 2)
 						{
-							num18 += 3;
+							chip += 3;
 						}
-						if (num17 > 0 && list[num16 * fldw / 2 + num17 - 1][0] >= 2)
+						if (x > 0 && cells[y * fldw / 2 + x - 1][0] >= 2)
 						{
-							num18--;
+							chip--;
 						}
-						fld[num16 * 2 * fldw + num17 * 2] = num18;
-						num18 = num35;
-						if (num16 > 0 && list[(num16 - 1) * fldw / 2 + num17][0] >= 2)
+						fld[y * 2 * fldw + x * 2] = chip;
+						chip = basechip;
+						if (y > 0 && cells[(y - 1) * fldw / 2 + x][0] >= 2)
 						{
-							num18 += 3;
+							chip += 3;
 						}
-						if (num17 < fldw / 2 - 1 && list[num16 * fldw / 2 + num17 + 1][0] >= 2)
+						if (x < fldw / 2 - 1 && cells[y * fldw / 2 + x + 1][0] >= 2)
 						{
-							num18++;
+							chip++;
 						}
-						fld[num16 * 2 * fldw + (num17 * 2 + 1)] = num18;
-						num18 = num35;
-						if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] >= 2)
+						fld[y * 2 * fldw + (x * 2 + 1)] = chip;
+						chip = basechip;
+						if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] >= 2)
 						{
-							num18 -= 3;
+							chip -= 3;
 						}
-						if (num17 > 0 && list[num16 * fldw / 2 + num17 - 1][0] >= 2)
+						if (x > 0 && cells[y * fldw / 2 + x - 1][0] >= 2)
 						{
-							num18--;
+							chip--;
 						}
-						fld[(num16 * 2 + 1) * fldw + num17 * 2] = num18;
-						num18 = num35;
-						if (num16 < fldh / 2 - 1 && list[(num16 + 1) * fldw / 2 + num17][0] >= 2)
+						fld[(y * 2 + 1) * fldw + x * 2] = chip;
+						chip = basechip;
+						if (y < fldh / 2 - 1 && cells[(y + 1) * fldw / 2 + x][0] >= 2)
 						{
-							num18 -= 3;
+							chip -= 3;
 						}
-						if (num17 < fldw / 2 - 1 && list[num16 * fldw / 2 + num17 + 1][0] >= 2)
+						if (x < fldw / 2 - 1 && cells[y * fldw / 2 + x + 1][0] >= 2)
 						{
-							num18++;
+							chip++;
 						}
-						fld[(num16 * 2 + 1) * fldw + (num17 * 2 + 1)] = num18;
+						fld[(y * 2 + 1) * fldw + (x * 2 + 1)] = chip;
 						break;
 					}
 					case 2:
 					{
-						for (int num20 = 0; num20 < 2; num20++)
+						for (int dy = 0; dy < 2; dy++)
 						{
-							for (int num21 = 0; num21 < 2; num21++)
+							for (int dx = 0; dx < 2; dx++)
 							{
-								fld[(num16 * 2 + num20) * fldw + (num17 * 2 + num21)] = 18;
+								fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 18;
 							}
 						}
 						break;
 					}
 					case 3:
 					{
-						for (int num66 = 0; num66 < 2; num66++)
+						for (int dy = 0; dy < 2; dy++)
 						{
-							for (int num67 = 0; num67 < 2; num67++)
+							for (int dx = 0; dx < 2; dx++)
 							{
-								fld[(num16 * 2 + num66) * fldw + (num17 * 2 + num67)] = 20 + num67;
+								fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 20 + dx;
 							}
 						}
 						break;
 					}
 					case 4:
 					{
-						for (int num55 = 0; num55 < 2; num55++)
+						for (int dy = 0; dy < 2; dy++)
 						{
-							for (int num56 = 0; num56 < 2; num56++)
+							for (int dx = 0; dx < 2; dx++)
 							{
-								fld[(num16 * 2 + num55) * fldw + (num17 * 2 + num56)] = 23 - num55;
+								fld[(y * 2 + dy) * fldw + (x * 2 + dx)] = 23 - dy;
 							}
 						}
 						break;
 					}
 					}
 				}
-				if (list[num16 * fldw / 2 + num17][1] >= 1)
+				if (cells[y * fldw / 2 + x][1] >= 1)
 				{
 					// Object ids in the CSV are 1-based, and 0 means no object. The object is
 					// placed at the lower-left chip of its cell.
-					objnum.Add(list[num16 * fldw / 2 + num17][1] - 1);
-					objx.Add(num17 * 2);
-					objy.Add(num16 * 2);
+					objnum.Add(cells[y * fldw / 2 + x][1] - 1);
+					objx.Add(x * 2);
+					objy.Add(y * 2);
 				}
 			}
 		}
-		for (int num34 = 0; num34 < fldh; num34++)
+		for (int y = 0; y < fldh; y++)
 		{
-			for (int num35 = 0; num35 < fldw; num35++)
+			for (int x = 0; x < fldw; x++)
 			{
-				bgBGP.SetChip(num35, num34, fld[num34 * fldw + num35], 1f, 1f, 1f);
+				bgBGP.SetChip(x, y, fld[y * fldw + x], 1f, 1f, 1f);
 			}
 		}
-		for (int num36 = 0; num36 < objnum.Count; num36++)
+		for (int i = 0; i < objnum.Count; i++)
 		{
-			objectOP.SetChip(objnum[num36], objx[num36], objy[num36], 1f, 1f, 1f);
+			objectOP.SetChip(objnum[i], objx[i], objy[i], 1f, 1f, 1f);
 			// Objects higher on screen get a lower order, 8 per chip row, so rows further down are
 			// drawn in front.
-			objectOP.PrioObject_Point(899 - objy[num36] * 8 - 2);
+			objectOP.PrioObject_Point(899 - objy[i] * 8 - 2);
 		}
 		// Puts back the generator state saved before the fixed reseed. Any random draw added to
 		// field building must stay between the reseed and this line, or the layout will differ
@@ -958,122 +958,122 @@ public class Game_Main : MonoBehaviour
 		// Road rows are flipped the same way as the field rows, so road and field share one y
 		// axis.
 		roady.Add(fldh / 2 - 1 - int.Parse(csvCB.csvDatas[0][1]));
-		for (int num37 = 1; num37 < csvCB.csvDatas.Count; num37++)
+		for (int row = 1; row < csvCB.csvDatas.Count; row++)
 		{
 			// After the start square, each row adds a straight run of squares. A first column of 0
 			// means a vertical run of |second column| squares. Otherwise it is a horizontal run of
 			// |first column| squares. The sign gives the direction.
-			if (int.Parse(csvCB.csvDatas[num37][0]) == 0)
+			if (int.Parse(csvCB.csvDatas[row][0]) == 0)
 			{
-				for (int num38 = 0; num38 < Mathf.Abs(int.Parse(csvCB.csvDatas[num37][1])); num38++)
+				for (int j = 0; j < Mathf.Abs(int.Parse(csvCB.csvDatas[row][1])); j++)
 				{
 					roadx.Add(roadx[roadx.Count - 1]);
-					roady.Add(roady[roady.Count - 1] + (int)Mathf.Sign(int.Parse(csvCB.csvDatas[num37][1])));
+					roady.Add(roady[roady.Count - 1] + (int)Mathf.Sign(int.Parse(csvCB.csvDatas[row][1])));
 				}
 			}
 			else
 			{
-				for (int num39 = 0; num39 < Mathf.Abs(int.Parse(csvCB.csvDatas[num37][0])); num39++)
+				for (int j = 0; j < Mathf.Abs(int.Parse(csvCB.csvDatas[row][0])); j++)
 				{
-					roadx.Add(roadx[roadx.Count - 1] + (int)Mathf.Sign(int.Parse(csvCB.csvDatas[num37][0])));
+					roadx.Add(roadx[roadx.Count - 1] + (int)Mathf.Sign(int.Parse(csvCB.csvDatas[row][0])));
 					roady.Add(roady[roady.Count - 1]);
 				}
 			}
 		}
-		for (int num40 = 0; num40 < roadx.Count; num40++)
+		for (int i = 0; i < roadx.Count; i++)
 		{
 			roadhittype.Add(Enum.RoadHitTypes.None);
 			roadhitcnt.Add(0);
 		}
 		csvCB.CSVRead("Stages/s" + stage);
-		for (int num41 = 0; num41 < csvCB.csvDatas.Count; num41++)
+		for (int row = 0; row < csvCB.csvDatas.Count; row++)
 		{
-			switch (csvCB.csvDatas[num41][1])
+			switch (csvCB.csvDatas[row][1])
 			{
 			case "p":
-				roadhittype[int.Parse(csvCB.csvDatas[num41][0])] = Enum.RoadHitTypes.Plus;
+				roadhittype[int.Parse(csvCB.csvDatas[row][0])] = Enum.RoadHitTypes.Plus;
 				break;
 			case "m":
-				roadhittype[int.Parse(csvCB.csvDatas[num41][0])] = Enum.RoadHitTypes.Minus;
+				roadhittype[int.Parse(csvCB.csvDatas[row][0])] = Enum.RoadHitTypes.Minus;
 				break;
 			case "s":
-				roadhittype[int.Parse(csvCB.csvDatas[num41][0])] = Enum.RoadHitTypes.Sleep;
+				roadhittype[int.Parse(csvCB.csvDatas[row][0])] = Enum.RoadHitTypes.Sleep;
 				break;
 			case "i":
-				roadhittype[int.Parse(csvCB.csvDatas[num41][0])] = Enum.RoadHitTypes.Item;
+				roadhittype[int.Parse(csvCB.csvDatas[row][0])] = Enum.RoadHitTypes.Item;
 				break;
 			}
 			// The count is the number of squares to move, or the turns of sleep, for that square.
 			// It is also used as an index into b_dnum, so it must stay within 0..15.
-			roadhitcnt[int.Parse(csvCB.csvDatas[num41][0])] = int.Parse(csvCB.csvDatas[num41][2]);
+			roadhitcnt[int.Parse(csvCB.csvDatas[row][0])] = int.Parse(csvCB.csvDatas[row][2]);
 		}
 		roadRP.folder = 0;
 		roadRP.ChangeScr(0);
-		for (int num42 = 0; num42 < roadx.Count; num42++)
+		for (int i = 0; i < roadx.Count; i++)
 		{
-			if (num42 == 0)
+			if (i == 0)
 			{
-				roadRP.SetChip(roadx[num42], roady[num42], 5, 0, 0, 1f, 1f, 1f);
+				roadRP.SetChip(roadx[i], roady[i], 5, 0, 0, 1f, 1f, 1f);
 				continue;
 			}
-			if (num42 == roadx.Count - 1)
+			if (i == roadx.Count - 1)
 			{
-				roadRP.SetChip(roadx[num42], roady[num42], 6, -16, 0, 1f, 1f, 1f);
+				roadRP.SetChip(roadx[i], roady[i], 6, -16, 0, 1f, 1f, 1f);
 				continue;
 			}
-			bool flag = false;
-			for (int num43 = 0; num43 < 20; num43++)
+			bool bombed = false;
+			for (int j = 0; j < 20; j++)
 			{
-				if (bomb[num43] == num42)
+				if (bomb[j] == i)
 				{
-					flag = true;
+					bombed = true;
 					break;
 				}
 			}
-			if (flag)
+			if (bombed)
 			{
 				// The offset to the previous square, 16 units per grid step, lets each chip draw
 				// its link back along the road.
-				roadRP.SetChip(roadx[num42], roady[num42], 7, (roadx[num42 - 1] - roadx[num42]) * 16, (roady[num42 - 1] - roady[num42]) * 16, 1f, 1f, 1f);
+				roadRP.SetChip(roadx[i], roady[i], 7, (roadx[i - 1] - roadx[i]) * 16, (roady[i - 1] - roady[i]) * 16, 1f, 1f, 1f);
 			}
 			else
 			{
-				roadRP.SetChip(roadx[num42], roady[num42], (int)roadhittype[num42], (roadx[num42 - 1] - roadx[num42]) * 16, (roady[num42 - 1] - roady[num42]) * 16, 1f, 1f, 1f);
+				roadRP.SetChip(roadx[i], roady[i], (int)roadhittype[i], (roadx[i - 1] - roadx[i]) * 16, (roady[i - 1] - roady[i]) * 16, 1f, 1f, 1f);
 			}
 		}
-		int[] array2 = roadx.ToArray();
-		int[] array3 = roady.ToArray();
+		int[] xs = roadx.ToArray();
+		int[] ys = roady.ToArray();
 		// The minimap is shifted left and down by 0.03 per square of road extent, which centres
 		// it. Its backing is then sized to cover that extent plus a margin.
-		mmTR.localPosition = new Vector3((float)(-Mathf.Abs(Mathf.Min(array2) - Mathf.Max(array2))) * 0.03f, (float)(-Mathf.Abs(Mathf.Min(array3) - Mathf.Max(array3))) * 0.03f - 0.12f, 0f);
+		mmTR.localPosition = new Vector3((float)(-Mathf.Abs(Mathf.Min(xs) - Mathf.Max(xs))) * 0.03f, (float)(-Mathf.Abs(Mathf.Min(ys) - Mathf.Max(ys))) * 0.03f - 0.12f, 0f);
 		mmbackTR.localPosition = new Vector3(0f - mmTR.localPosition.x, 0f - mmTR.localPosition.y - 0.12f, 0f);
 		mmbackTR.localScale = new Vector3(mmbackTR.localPosition.x * 2f + 0.14f, mmbackTR.localPosition.y * 2f + 0.1f, 0f);
 		mmroadMRP.ChangeScr(0);
-		for (int num44 = 0; num44 < roadx.Count; num44++)
+		for (int i = 0; i < roadx.Count; i++)
 		{
-			if (num44 == 0)
+			if (i == 0)
 			{
-				mmstartTR.localPosition = new Vector3((float)(roadx[num44] - 6) * 0.06f, (float)(roady[num44] - 4) * 0.06f, 0f);
+				mmstartTR.localPosition = new Vector3((float)(roadx[i] - 6) * 0.06f, (float)(roady[i] - 4) * 0.06f, 0f);
 				continue;
 			}
-			if (num44 == roadx.Count - 1)
+			if (i == roadx.Count - 1)
 			{
-				mmgoalTR.localPosition = new Vector3((float)(roadx[num44] - 6) * 0.06f, (float)(roady[num44] - 4) * 0.06f, 0f);
+				mmgoalTR.localPosition = new Vector3((float)(roadx[i] - 6) * 0.06f, (float)(roady[i] - 4) * 0.06f, 0f);
 				continue;
 			}
 			int r;
 			int g;
 			int b;
-			bool flag2 = false;
-			for (int num45 = 0; num45 < 20; num45++)
+			bool bombed = false;
+			for (int j = 0; j < 20; j++)
 			{
-				if (bomb[num45] == num44)
+				if (bomb[j] == i)
 				{
-					flag2 = true;
+					bombed = true;
 					break;
 				}
 			}
-			if (flag2)
+			if (bombed)
 			{
 				r = 128;
 				g = 128;
@@ -1081,7 +1081,7 @@ public class Game_Main : MonoBehaviour
 			}
 			else
 			{
-				switch (roadhittype[num44])
+				switch (roadhittype[i])
 				{
 				case Enum.RoadHitTypes.Plus:
 					r = 255;
@@ -1110,117 +1110,117 @@ public class Game_Main : MonoBehaviour
 					break;
 				}
 			}
-			mmroadMRP.SetChip(roadx[num44] - 6, roady[num44] - 4, (float)r / 255f, (float)g / 255f, (float)b / 255f);
+			mmroadMRP.SetChip(roadx[i] - 6, roady[i] - 4, (float)r / 255f, (float)g / 255f, (float)b / 255f);
 		}
-		for (int num46 = 0; num46 < 4; num46++)
+		for (int i = 0; i < 4; i++)
 		{
-			if (plstep[num46] >= roadx.Count - 1)
+			if (plstep[i] >= roadx.Count - 1)
 			{
 				// Finished players stand off the goal square in a spot set by rank, the same spot
 				// the goal animation ends on.
-				plx[num46] = roadx[plstep[num46]] * 32 + 16 + rsrank[num46] * -8 + 48;
-				ply[num46] = roady[plstep[num46]] * 32 + 16 + rsrank[num46] * -16 + 24;
-				planic[num46, 0] = 6;
-				planic[num46, 1] = rsrank[num46] * 4 + 6;
+				plx[i] = roadx[plstep[i]] * 32 + 16 + rsrank[i] * -8 + 48;
+				ply[i] = roady[plstep[i]] * 32 + 16 + rsrank[i] * -16 + 24;
+				planic[i, 0] = 6;
+				planic[i, 1] = rsrank[i] * 4 + 6;
 			}
 			else
 			{
-				plx[num46] = roadx[plstep[num46]] * 32 + 16;
-				ply[num46] = roady[plstep[num46]] * 32 + 16;
-				if (plsleep[num46] > 0)
+				plx[i] = roadx[plstep[i]] * 32 + 16;
+				ply[i] = roady[plstep[i]] * 32 + 16;
+				if (plsleep[i] > 0)
 				{
-					planic[num46, 0] = 5;
+					planic[i, 0] = 5;
 				}
 				else
 				{
-					planic[num46, 0] = 0;
+					planic[i, 0] = 0;
 				}
-				planic[num46, 1] = -1;
+				planic[i, 1] = -1;
 			}
 		}
 		// Players who share a square, other than the current one, are placed in corners by index:
 		// even indices go left and odd go right, indices 0..1 go down and 2..3 go up.
-		for (int num47 = 0; num47 < 3; num47++)
+		for (int i = 0; i < 3; i++)
 		{
-			if (plstep[num47] >= roadx.Count - 1)
+			if (plstep[i] >= roadx.Count - 1)
 			{
 				continue;
 			}
-			int num48 = num47 + 1;
-			while (num48 < 4)
+			int j = i + 1;
+			while (j < 4)
 			{
-				if (plstep[num47] == plstep[num48])
+				if (plstep[i] == plstep[j])
 				{
-					if (num47 != turn && plx[num47] % 32 == 16)
+					if (i != turn && plx[i] % 32 == 16)
 					{
-						if (num47 % 2 == 0)
+						if (i % 2 == 0)
 						{
-							plx[num47] -= 8;
+							plx[i] -= 8;
 						}
 						else
 						{
-							plx[num47] += 8;
+							plx[i] += 8;
 						}
-						if (num47 / 2 == 0)
+						if (i / 2 == 0)
 						{
-							ply[num47] -= 8;
+							ply[i] -= 8;
 						}
 						else
 						{
-							ply[num47] += 8;
+							ply[i] += 8;
 						}
 					}
-					if (num48 != turn && plx[num48] % 32 == 16)
+					if (j != turn && plx[j] % 32 == 16)
 					{
-						if (num48 % 2 == 0)
+						if (j % 2 == 0)
 						{
-							plx[num48] -= 8;
+							plx[j] -= 8;
 						}
 						else
 						{
-							plx[num48] += 8;
+							plx[j] += 8;
 						}
-						if (num48 / 2 == 0)
+						if (j / 2 == 0)
 						{
-							ply[num48] -= 8;
+							ply[j] -= 8;
 						}
 						else
 						{
-							ply[num48] += 8;
+							ply[j] += 8;
 						}
 					}
 				}
-				num48++;
+				j++;
 			}
 		}
-		for (int num49 = 0; num49 < 4; num49++)
+		for (int i = 0; i < 4; i++)
 		{
-			for (int num50 = 0; num50 < 3; num50++)
+			for (int j = 0; j < 3; j++)
 			{
-				planit[num49, num50] = -1;
+				planit[i, j] = -1;
 			}
-			plsubr[num49] = 0;
-			DrawPlayer(num49);
+			plsubr[i] = 0;
+			DrawPlayer(i);
 		}
-		for (int num51 = 0; num51 < 2; num51++)
+		for (int i = 0; i < 2; i++)
 		{
-			efx[num51] = 0;
-			efy[num51] = 0;
-			efz[num51] = 0;
-			efanic[num51] = -1;
-			efanit[num51] = -1;
-			DrawEffect(num51);
+			efx[i] = 0;
+			efy[i] = 0;
+			efz[i] = 0;
+			efanic[i] = -1;
+			efanit[i] = -1;
+			DrawEffect(i);
 		}
 		DrawItemBox();
 		DrawDice();
 		DrawStepRest();
 		OnTalk(msgf: false);
 		DrawTalk("");
-		for (int num52 = 0; num52 < 4; num52++)
+		for (int i = 0; i < 4; i++)
 		{
-			DrawUiPlCom(num52);
-			DrawUiStep(num52);
-			DrawUiItem(num52);
+			DrawUiPlCom(i);
+			DrawUiStep(i);
+			DrawUiItem(i);
 		}
 		RankCheck();
 		MoveUiTurn();
