@@ -1567,7 +1567,7 @@ public class Game_Main : MonoBehaviour
 				// always ends with a valid choice.
 				for (int m = 0; m < 32; m++)
 				{
-					bool flag = true;
+					bool sensible = true;
 					if (plcom[turn])
 					{
 						if (pllock[turn] > 0)
@@ -1613,42 +1613,42 @@ public class Game_Main : MonoBehaviour
 						canuseitem = true;
 						// These picks are allowed but poor: a bomb near the last player or just
 						// after a sleep square, or an effect that rivals already carry for more
-						// than one turn. The flag makes a computer redraw instead.
+						// than one turn. The sensible makes a computer redraw instead.
 						if ((plitem[turn, cursor - 1] == Enum.Items.Bomb && (plstep[turn] < plstep_min + 2 || roadhittype[plstep[turn] - 1] == Enum.RoadHitTypes.Sleep)) || (plitem[turn, cursor - 1] == Enum.Items.MissileAll && (plsleep[(turn + 1) % 4] > 1 || plsleep[(turn + 2) % 4] > 1 || plsleep[(turn + 3) % 4] > 1)) || (plitem[turn, cursor - 1] == Enum.Items.Ghost && (plghost[(turn + 1) % 4] > 1 || plghost[(turn + 2) % 4] > 1 || plghost[(turn + 3) % 4] > 1)) || (plitem[turn, cursor - 1] == Enum.Items.Lock && (pllock[(turn + 1) % 4] > 1 || pllock[(turn + 2) % 4] > 1 || pllock[(turn + 3) % 4] > 1)))
 						{
-							flag = false;
+							sensible = false;
 						}
 						// Finds the nearest player ahead in turn order, the same search the
 						// missile uses when it fires. A computer avoids firing at someone already
 						// asleep.
 						if (plitem[turn, cursor - 1] == Enum.Items.Missile)
 						{
-							int num = turn;
+							int ahead = turn;
 							for (int n = plstep[turn] + 1; n < roadx.Count; n++)
 							{
-								for (int num2 = turn + 1; num2 < turn + 4; num2++)
+								for (int p = turn + 1; p < turn + 4; p++)
 								{
-									if (plstep[num2 % 4] == n)
+									if (plstep[p % 4] == n)
 									{
-										num = num2 % 4;
+										ahead = p % 4;
 										break;
 									}
 								}
-								if (num != turn)
+								if (ahead != turn)
 								{
 									break;
 								}
 							}
-							if (plsleep[num] > 0)
+							if (plsleep[ahead] > 0)
 							{
-								flag = false;
+								sensible = false;
 							}
 						}
 					}
 					// A human's choice is taken at once. A computer accepts a usable pick that is
 					// also sensible. From pass 30 on, it also accepts a usable pick when all three
 					// slots are full, so the box does not stay full.
-					if (!plcom[turn] || (canuseitem && (flag || (m >= 30 && plitem[turn, 2] != Enum.Items.None))))
+					if (!plcom[turn] || (canuseitem && (sensible || (m >= 30 && plitem[turn, 2] != Enum.Items.None))))
 					{
 						break;
 					}
@@ -1671,7 +1671,7 @@ public class Game_Main : MonoBehaviour
 			}
 			else
 			{
-				bool flag2 = false;
+				bool moved = false;
 				// A confirm on an unusable item only plays a refusal sound and leaves the choice
 				// open.
 				if ((Input.GetMouseButtonDown(0) && clickcol == itembtnCol[cursor]) || Key_Decision())
@@ -1687,7 +1687,7 @@ public class Game_Main : MonoBehaviour
 				}
 				else if (Key_Left())
 				{
-					flag2 = true;
+					moved = true;
 					do
 					{
 						// Moving left or right skips empty item slots. Slot 0, the die, is always
@@ -1702,7 +1702,7 @@ public class Game_Main : MonoBehaviour
 				}
 				else if (Key_Right())
 				{
-					flag2 = true;
+					moved = true;
 					do
 					{
 						cursor = (cursor + 1) % 4;
@@ -1715,17 +1715,17 @@ public class Game_Main : MonoBehaviour
 				}
 				else
 				{
-					for (int num3 = 0; num3 < 4; num3++)
+					for (int i = 0; i < 4; i++)
 					{
-						if (Input.GetMouseButtonDown(0) && clickcol == itembtnCol[num3])
+						if (Input.GetMouseButtonDown(0) && clickcol == itembtnCol[i])
 						{
-							flag2 = true;
-							cursor = num3;
+							moved = true;
+							cursor = i;
 							break;
 						}
 					}
 				}
-				if (flag2)
+				if (moved)
 				{
 					soundM.sePlay(Enum.SE.Sy_Select, 0.075f * Title_ButtonCtrl.sevol);
 					if (cursor == 0)
@@ -1789,13 +1789,13 @@ public class Game_Main : MonoBehaviour
 					useitem = plitem[turn, cursor - 1];
 					// Removing an item shifts the later slots left and clears the last one. This
 					// keeps the rule that empty slots only ever come after full ones.
-					int num4 = cursor - 1;
-					while (num4 < 2)
+					int slot = cursor - 1;
+					while (slot < 2)
 					{
-						plitem[turn, num4] = plitem[turn, num4 + 1];
-						num4++;
+						plitem[turn, slot] = plitem[turn, slot + 1];
+						slot++;
 					}
-					plitem[turn, num4] = Enum.Items.None;
+					plitem[turn, slot] = Enum.Items.None;
 					DrawUiItem(turn);
 					gameflag = Enum.GameFlags.ItemDemo;
 					gametime = 100000000;
@@ -1855,13 +1855,13 @@ public class Game_Main : MonoBehaviour
 						if (i == 19)
 						{
 							DrawRoadBomb(bomb[0], bombf: false);
-							int num5 = 0;
-							while (num5 < 19)
+							int j = 0;
+							while (j < 19)
 							{
-								bomb[num5] = bomb[num5 + 1];
-								num5++;
+								bomb[j] = bomb[j + 1];
+								j++;
 							}
-							bomb[num5] = plstep[turn] - 1;
+							bomb[j] = plstep[turn] - 1;
 						}
 					}
 				}
@@ -1892,13 +1892,13 @@ public class Game_Main : MonoBehaviour
 								{
 									rsuseitem[target]++;
 									targetblock = true;
-									int num6 = j;
-									while (num6 < 2)
+									int slot = j;
+									while (slot < 2)
 									{
-										plitem[target, num6] = plitem[target, num6 + 1];
-										num6++;
+										plitem[target, slot] = plitem[target, slot + 1];
+										slot++;
 									}
-									plitem[target, num6] = Enum.Items.None;
+									plitem[target, slot] = Enum.Items.None;
 									break;
 								}
 							}
@@ -1929,11 +1929,11 @@ public class Game_Main : MonoBehaviour
 							target = turn;
 							for (int k = plstep[turn] + 1; k < roadx.Count; k++)
 							{
-								for (int num7 = turn + 1; num7 < turn + 4; num7++)
+								for (int p = turn + 1; p < turn + 4; p++)
 								{
-									if (plstep[num7 % 4] == k)
+									if (plstep[p % 4] == k)
 									{
-										target = num7 % 4;
+										target = p % 4;
 										break;
 									}
 								}
@@ -2091,13 +2091,13 @@ public class Game_Main : MonoBehaviour
 								{
 									rsuseitem[target]++;
 									targetblock = true;
-									int num8 = l;
-									while (num8 < 2)
+									int slot = l;
+									while (slot < 2)
 									{
-										plitem[target, num8] = plitem[target, num8 + 1];
-										num8++;
+										plitem[target, slot] = plitem[target, slot + 1];
+										slot++;
 									}
-									plitem[target, num8] = Enum.Items.None;
+									plitem[target, slot] = Enum.Items.None;
 									break;
 								}
 							}
@@ -2320,19 +2320,19 @@ public class Game_Main : MonoBehaviour
 						targetblock = false;
 						if (pllock[target] <= 0)
 						{
-							for (int num9 = 0; num9 < 3; num9++)
+							for (int j = 0; j < 3; j++)
 							{
-								if (plitem[target, num9] == Enum.Items.Shield)
+								if (plitem[target, j] == Enum.Items.Shield)
 								{
 									rsuseitem[target]++;
 									targetblock = true;
-									int num10 = num9;
-									while (num10 < 2)
+									int slot = j;
+									while (slot < 2)
 									{
-										plitem[target, num10] = plitem[target, num10 + 1];
-										num10++;
+										plitem[target, slot] = plitem[target, slot + 1];
+										slot++;
 									}
-									plitem[target, num10] = Enum.Items.None;
+									plitem[target, slot] = Enum.Items.None;
 									break;
 								}
 							}
@@ -2522,19 +2522,19 @@ public class Game_Main : MonoBehaviour
 						// A Shield only blocks while its owner is not locked.
 						if (pllock[target] <= 0)
 						{
-							for (int num11 = 0; num11 < 3; num11++)
+							for (int j = 0; j < 3; j++)
 							{
-								if (plitem[target, num11] == Enum.Items.Shield)
+								if (plitem[target, j] == Enum.Items.Shield)
 								{
 									rsuseitem[target]++;
 									targetblock = true;
-									int num12 = num11;
-									while (num12 < 2)
+									int slot = j;
+									while (slot < 2)
 									{
-										plitem[target, num12] = plitem[target, num12 + 1];
-										num12++;
+										plitem[target, slot] = plitem[target, slot + 1];
+										slot++;
 									}
-									plitem[target, num12] = Enum.Items.None;
+									plitem[target, slot] = Enum.Items.None;
 									break;
 								}
 							}
@@ -2589,23 +2589,23 @@ public class Game_Main : MonoBehaviour
 							if (gametime == 23 && !targetblock)
 							{
 								soundM.sePlay(Enum.SE.It_Box, 0.075f * Title_ButtonCtrl.sevol);
-								int num13;
+								int drawn;
 								do
 								{
 									// Slots are packed from the left, so drawing from 0..2 until a
 									// slot is not empty always finds one while the target holds
 									// any item.
-									num13 = Random.Range(0, 3);
+									drawn = Random.Range(0, 3);
 								}
-								while (plitem[target, num13] == Enum.Items.None);
-								snatchitem = plitem[target, num13];
-								int num14 = num13;
-								while (num14 < 2)
+								while (plitem[target, drawn] == Enum.Items.None);
+								snatchitem = plitem[target, drawn];
+								int slot = drawn;
+								while (slot < 2)
 								{
-									plitem[target, num14] = plitem[target, num14 + 1];
-									num14++;
+									plitem[target, slot] = plitem[target, slot + 1];
+									slot++;
 								}
-								plitem[target, num14] = Enum.Items.None;
+								plitem[target, slot] = Enum.Items.None;
 								DrawUiItem(target);
 							}
 							if (targetblock)
@@ -2651,13 +2651,13 @@ public class Game_Main : MonoBehaviour
 						else if (gametime == 7)
 						{
 							soundM.sePlay(Enum.SE.Pl_ItemGet, 0.075f * Title_ButtonCtrl.sevol);
-							for (int num15 = 0; num15 < 3; num15++)
+							for (int j = 0; j < 3; j++)
 							{
 								// The stolen item goes into the first empty slot. If all three
 								// slots are full, it is dropped.
-								if (plitem[turn, num15] == Enum.Items.None)
+								if (plitem[turn, j] == Enum.Items.None)
 								{
-									plitem[turn, num15] = snatchitem;
+									plitem[turn, j] = snatchitem;
 									break;
 								}
 							}
@@ -2699,9 +2699,9 @@ public class Game_Main : MonoBehaviour
 					gametime = 0;
 					snatchitem = Enum.Items.None;
 				}
-				for (int num16 = 0; num16 < 2; num16++)
+				for (int i = 0; i < 2; i++)
 				{
-					DrawEffect(num16);
+					DrawEffect(i);
 				}
 				break;
 			default:
@@ -2747,10 +2747,10 @@ public class Game_Main : MonoBehaviour
 			// while ghosted. Other items simply go on to a normal roll.
 			if (gametime <= 0 && gametime != -100)
 			{
-				for (int num17 = 0; num17 < 2; num17++)
+				for (int i = 0; i < 2; i++)
 				{
-					efanic[num17] = -1;
-					DrawEffect(num17);
+					efanic[i] = -1;
+					DrawEffect(i);
 				}
 				OnTalk(msgf: false);
 				DrawTalk("");
@@ -2799,16 +2799,16 @@ public class Game_Main : MonoBehaviour
 				cursor = 0;
 				if (useitem == Enum.Items.Star)
 				{
-					for (int num18 = 0; num18 < 4; num18++)
+					for (int i = 0; i < 4; i++)
 					{
-						dice[num18] = 5;
+						dice[i] = 5;
 					}
 				}
 				else
 				{
-					for (int num19 = 0; num19 < 4; num19++)
+					for (int i = 0; i < 4; i++)
 					{
-						dice[num19] = Random.Range(0, 6);
+						dice[i] = Random.Range(0, 6);
 					}
 				}
 				dicecnt = 1;
@@ -2830,62 +2830,62 @@ public class Game_Main : MonoBehaviour
 				}
 				if (useitem == Enum.Items.Star)
 				{
-					int[] array = new int[6];
-					for (int num20 = 0; num20 < 6; num20++)
+					int[] score = new int[6];
+					for (int i = 0; i < 6; i++)
 					{
-						array[num20] = num20 + 1;
+						score[i] = i + 1;
 					}
 					// Each Star face is scored as the distance it moves. Going past the goal costs
 					// 60. A bomb on the landing square costs 6. A plus or minus square adds or
 					// subtracts its count, and costs 6 more if the jump ends on a bomb. A sleep
 					// square costs 6 per turn of sleep.
-					for (int num21 = 0; num21 < 6; num21++)
+					for (int i = 0; i < 6; i++)
 					{
-						if (plstep[turn] + num21 + 1 > roadx.Count - 1)
+						if (plstep[turn] + i + 1 > roadx.Count - 1)
 						{
-							array[num21] -= 60;
+							score[i] -= 60;
 						}
-						else if (System.Array.IndexOf(bomb, plstep[turn] + num21 + 1) != -1)
+						else if (System.Array.IndexOf(bomb, plstep[turn] + i + 1) != -1)
 						{
-							array[num21] -= 6;
+							score[i] -= 6;
 						}
 						else
 						{
-							switch (roadhittype[plstep[turn] + num21 + 1])
+							switch (roadhittype[plstep[turn] + i + 1])
 							{
 							case Enum.RoadHitTypes.Plus:
-								array[num21] += roadhitcnt[plstep[turn] + num21 + 1];
-								if (System.Array.IndexOf(bomb, plstep[turn] + num21 + 1 + roadhitcnt[plstep[turn] + num21 + 1]) != -1)
+								score[i] += roadhitcnt[plstep[turn] + i + 1];
+								if (System.Array.IndexOf(bomb, plstep[turn] + i + 1 + roadhitcnt[plstep[turn] + i + 1]) != -1)
 								{
-									array[num21] -= 6;
+									score[i] -= 6;
 								}
 								break;
 							case Enum.RoadHitTypes.Minus:
-								array[num21] -= roadhitcnt[plstep[turn] + num21 + 1];
-								if (System.Array.IndexOf(bomb, plstep[turn] + num21 + 1 - roadhitcnt[plstep[turn] + num21 + 1]) != -1)
+								score[i] -= roadhitcnt[plstep[turn] + i + 1];
+								if (System.Array.IndexOf(bomb, plstep[turn] + i + 1 - roadhitcnt[plstep[turn] + i + 1]) != -1)
 								{
-									array[num21] -= 6;
+									score[i] -= 6;
 								}
 								break;
 							case Enum.RoadHitTypes.Sleep:
-								array[num21] -= roadhitcnt[plstep[turn] + num21 + 1] * 6;
+								score[i] -= roadhitcnt[plstep[turn] + i + 1] * 6;
 								break;
 							}
 						}
 					}
-					int num22 = 0;
-					for (int num23 = 1; num23 < 6; num23++)
+					int best = 0;
+					for (int i = 1; i < 6; i++)
 					{
-						if (array[num22] <= array[num23])
+						if (score[best] <= score[i])
 						{
-							num22 = num23;
+							best = i;
 						}
 					}
 					// The Star die starts on face 5 and moves up one face every 32 frames. This
 					// timer is chosen so that a computer player, which stops at 64, lands on the
 					// best face. The scan uses <=, so a tie goes to the larger face. For example,
 					// if face index 2 scores best, gametime = 2*32+1+64 = 129.
-					gametime = num22 * 32 + 1 + 64;
+					gametime = best * 32 + 1 + 64;
 				}
 				else
 				{
@@ -2906,12 +2906,12 @@ public class Game_Main : MonoBehaviour
 						// This only works while Dice2, Dice3 and Dice4 keep the enum values that
 						// give 2, 3 and 4. Dice before cursor are already stopped, so only the
 						// rest keep spinning.
-						for (int num24 = cursor; num24 < (int)useitem + 2; num24++)
+						for (int i = cursor; i < (int)useitem + 2; i++)
 						{
 							// Adding 1..5 and taking mod 6 means the face always changes on every
 							// tick and never shows the same value twice in a row.
-							dice[num24] = (dice[num24] + Random.Range(1, 6)) % 6;
-							soundM.sePlay((Enum.SE)(6 + dice[num24]), 0.075f * Title_ButtonCtrl.sevol);
+							dice[i] = (dice[i] + Random.Range(1, 6)) % 6;
+							soundM.sePlay((Enum.SE)(6 + dice[i]), 0.075f * Title_ButtonCtrl.sevol);
 						}
 						dicecnt = 4;
 						break;
@@ -3055,28 +3055,28 @@ public class Game_Main : MonoBehaviour
 			// steps stop at the goal, so overshoot is dropped.
 			if (steprest != 0 && (steprest >= 0 || plstep[turn] != 0) && (steprest <= 0 || plstep[turn] != roadx.Count - 1))
 			{
-				int num25;
-				int num26;
+				int dx;
+				int dy;
 				if (steprest > 0)
 				{
 					// The walker moves 2 units per frame toward the next square, or the previous
 					// one when going backward. One 32-unit square takes 16 frames.
-					num25 = (roadx[plstep[turn] + 1] - roadx[plstep[turn]]) * 2;
-					num26 = (roady[plstep[turn] + 1] - roady[plstep[turn]]) * 2;
+					dx = (roadx[plstep[turn] + 1] - roadx[plstep[turn]]) * 2;
+					dy = (roady[plstep[turn] + 1] - roady[plstep[turn]]) * 2;
 				}
 				else
 				{
-					num25 = (roadx[plstep[turn] - 1] - roadx[plstep[turn]]) * 2;
-					num26 = (roady[plstep[turn] - 1] - roady[plstep[turn]]) * 2;
+					dx = (roadx[plstep[turn] - 1] - roadx[plstep[turn]]) * 2;
+					dy = (roady[plstep[turn] - 1] - roady[plstep[turn]]) * 2;
 				}
-				plx[turn] += num25;
-				ply[turn] += num26;
+				plx[turn] += dx;
+				ply[turn] += dy;
 				if (planit[turn, 1] > 0)
 				{
 					planit[turn, 1]--;
-					if (num25 == 0)
+					if (dx == 0)
 					{
-						if (num26 < 0)
+						if (dy < 0)
 						{
 							planic[turn, 0] = 0;
 						}
@@ -3085,7 +3085,7 @@ public class Game_Main : MonoBehaviour
 							planic[turn, 0] = 1;
 						}
 					}
-					else if (num25 < 0)
+					else if (dx < 0)
 					{
 						planic[turn, 0] = 1002;
 					}
@@ -3100,9 +3100,9 @@ public class Game_Main : MonoBehaviour
 					// up and down walking, frames 12..23 add 1000, which flips the sprite in the
 					// next 4 poses.
 					planit[turn, 0] = (planit[turn, 0] + 1) % 24;
-					if (num25 == 0)
+					if (dx == 0)
 					{
-						if (num26 < 0)
+						if (dy < 0)
 						{
 							planic[turn, 0] = planit[turn, 0] / 3 % 4 + Mathf.FloorToInt(planit[turn, 0] / 12) * 1000 + 7;
 						}
@@ -3111,7 +3111,7 @@ public class Game_Main : MonoBehaviour
 							planic[turn, 0] = planit[turn, 0] / 3 % 4 + Mathf.FloorToInt(planit[turn, 0] / 12) * 1000 + 11;
 						}
 					}
-					else if (num25 < 0)
+					else if (dx < 0)
 					{
 						planic[turn, 0] = planit[turn, 0] / 3 + 1015;
 					}
@@ -3125,54 +3125,54 @@ public class Game_Main : MonoBehaviour
 				// the walker never overlaps them.
 				if (plx[turn] % 4 == 2 || ply[turn] % 4 == 2)
 				{
-					for (int num27 = 0; num27 < 4; num27++)
+					for (int i = 0; i < 4; i++)
 					{
-						if (plstep[num27] >= roadx.Count - 1 || num27 == turn)
+						if (plstep[i] >= roadx.Count - 1 || i == turn)
 						{
 							continue;
 						}
-						if (plstep[num27] == plstep[turn])
+						if (plstep[i] == plstep[turn])
 						{
-							if ((num27 == (turn + 1) % 4 || (num27 == (turn + 2) % 4 && plstep[num27] != plstep[(turn + 1) % 4]) || (num27 == (turn + 3) % 4 && plstep[num27] != plstep[(turn + 1) % 4] && plstep[num27] != plstep[(turn + 2) % 4])) && plx[num27] % 32 != 16)
+							if ((i == (turn + 1) % 4 || (i == (turn + 2) % 4 && plstep[i] != plstep[(turn + 1) % 4]) || (i == (turn + 3) % 4 && plstep[i] != plstep[(turn + 1) % 4] && plstep[i] != plstep[(turn + 2) % 4])) && plx[i] % 32 != 16)
 							{
-								if (plx[num27] % 32 < 16)
+								if (plx[i] % 32 < 16)
 								{
-									plx[num27]++;
+									plx[i]++;
 								}
 								else
 								{
-									plx[num27]--;
+									plx[i]--;
 								}
-								if (ply[num27] % 32 < 16)
+								if (ply[i] % 32 < 16)
 								{
-									ply[num27]++;
+									ply[i]++;
 								}
 								else
 								{
-									ply[num27]--;
+									ply[i]--;
 								}
-								DrawPlayer(num27);
+								DrawPlayer(i);
 							}
 						}
-						else if (plstep[num27] == plstep[turn] + (int)Mathf.Sign(steprest) && plx[num27] % 16 != 8)
+						else if (plstep[i] == plstep[turn] + (int)Mathf.Sign(steprest) && plx[i] % 16 != 8)
 						{
-							if (num27 % 2 == 0)
+							if (i % 2 == 0)
 							{
-								plx[num27]--;
+								plx[i]--;
 							}
 							else
 							{
-								plx[num27]++;
+								plx[i]++;
 							}
-							if (num27 / 2 == 0)
+							if (i / 2 == 0)
 							{
-								ply[num27]--;
+								ply[i]--;
 							}
 							else
 							{
-								ply[num27]++;
+								ply[i]++;
 							}
-							DrawPlayer(num27);
+							DrawPlayer(i);
 						}
 					}
 				}
@@ -3181,21 +3181,21 @@ public class Game_Main : MonoBehaviour
 				// going forward) or ahead (when pushed back).
 				if (plx[turn] % 32 == 0 || ply[turn] % 32 == 0)
 				{
-					for (int num28 = 0; num28 < 4; num28++)
+					for (int i = 0; i < 4; i++)
 					{
-						if (plstep[num28] < roadx.Count - 1 && num28 != turn && plstep[num28] == plstep[turn])
+						if (plstep[i] < roadx.Count - 1 && i != turn && plstep[i] == plstep[turn])
 						{
 							if (steprest > 0)
 							{
-								if (plstep[num28] > plstepold)
+								if (plstep[i] > plstepold)
 								{
 									rslead[turn]++;
-									rsdislead[num28]++;
+									rsdislead[i]++;
 								}
 							}
-							else if (steprest < 0 && plstep[num28] < plstepold)
+							else if (steprest < 0 && plstep[i] < plstepold)
 							{
-								rslead[num28]++;
+								rslead[i]++;
 								rsdislead[turn]++;
 							}
 						}
@@ -3216,33 +3216,33 @@ public class Game_Main : MonoBehaviour
 					if (steprest > 0 && roadhittype[plstep[turn]] == Enum.RoadHitTypes.Item)
 					{
 						soundM.sePlay(Enum.SE.Pl_ItemGet, 0.075f * Title_ButtonCtrl.sevol);
-						Enum.Items items = ItemGet(turn);
+						Enum.Items newitem = ItemGet(turn);
 						// When all three slots are full, the oldest item is shifted out and the
 						// new one is placed last.
 						if (plitem[turn, 2] == Enum.Items.None)
 						{
-							for (int num29 = 0; num29 < 3; num29++)
+							for (int j = 0; j < 3; j++)
 							{
-								if (plitem[turn, num29] == Enum.Items.None)
+								if (plitem[turn, j] == Enum.Items.None)
 								{
-									plitem[turn, num29] = items;
+									plitem[turn, j] = newitem;
 									break;
 								}
 							}
 						}
 						else
 						{
-							int num30 = 0;
-							while (num30 < 2)
+							int slot = 0;
+							while (slot < 2)
 							{
-								plitem[turn, num30] = plitem[turn, num30 + 1];
-								num30++;
+								plitem[turn, slot] = plitem[turn, slot + 1];
+								slot++;
 							}
-							plitem[turn, num30] = items;
+							plitem[turn, slot] = newitem;
 						}
 						DrawUiItem(turn);
 						efz[0] = 10;
-						efanic[0] = (int)items + 901;
+						efanic[0] = (int)newitem + 901;
 						efanit[0] = 40;
 					}
 					steprest -= (int)Mathf.Sign(steprest);
@@ -3274,20 +3274,20 @@ public class Game_Main : MonoBehaviour
 			{
 				// Square effects are checked once, 4 frames after stopping. A bomb is removed as
 				// it goes off and takes priority over the square's own effect.
-				int num31 = System.Array.IndexOf(bomb, plstep[turn]);
+				int bombid = System.Array.IndexOf(bomb, plstep[turn]);
 				planic[turn, 0] = 0;
-				if (num31 != -1)
+				if (bombid != -1)
 				{
 					efanic[0] = -1;
 					DrawEffect(0);
-					DrawRoadBomb(bomb[num31], bombf: false);
-					int num32 = num31;
-					while (num32 < 19)
+					DrawRoadBomb(bomb[bombid], bombf: false);
+					int j = bombid;
+					while (j < 19)
 					{
-						bomb[num32] = bomb[num32 + 1];
-						num32++;
+						bomb[j] = bomb[j + 1];
+						j++;
 					}
-					bomb[num32] = -1;
+					bomb[j] = -1;
 					gameflag = Enum.GameFlags.HitBombDemo;
 					gametime = 100000000;
 					DrawStepRest();
@@ -3456,19 +3456,19 @@ public class Game_Main : MonoBehaviour
 				// Shield found is used up.
 				if (pllock[turn] <= 0)
 				{
-					for (int num33 = 0; num33 < 3; num33++)
+					for (int j = 0; j < 3; j++)
 					{
-						if (plitem[turn, num33] == Enum.Items.Shield)
+						if (plitem[turn, j] == Enum.Items.Shield)
 						{
 							rsuseitem[turn]++;
 							targetblock = true;
-							int num34 = num33;
-							while (num34 < 2)
+							int slot = j;
+							while (slot < 2)
 							{
-								plitem[turn, num34] = plitem[turn, num34 + 1];
-								num34++;
+								plitem[turn, slot] = plitem[turn, slot + 1];
+								slot++;
 							}
-							plitem[turn, num34] = Enum.Items.None;
+							plitem[turn, slot] = Enum.Items.None;
 							break;
 						}
 					}
@@ -3729,31 +3729,31 @@ public class Game_Main : MonoBehaviour
 	/// </summary>
 	private void RankCheck()
 	{
-		int num = 0;
-		System.Collections.Generic.List<float> list = new System.Collections.Generic.List<float>();
+		int finished = 0;
+		System.Collections.Generic.List<float> steps = new System.Collections.Generic.List<float>();
 		for (int i = 0; i < 4; i++)
 		{
 			if (plstep[i] >= roadx.Count - 1 && i != turn)
 			{
-				list.Add(roadx.Count);
-				num++;
+				steps.Add(roadx.Count);
+				finished++;
 			}
 			else
 			{
-				list.Add(plstep[i]);
+				steps.Add(plstep[i]);
 			}
 		}
-		list.Sort();
-		list.Reverse();
+		steps.Sort();
+		steps.Reverse();
 		for (int j = 0; j < 4; j++)
 		{
 			if (plstep[j] >= roadx.Count - 1 && j != turn)
 			{
 				continue;
 			}
-			for (int k = 0; k < list.Count; k++)
+			for (int k = 0; k < steps.Count; k++)
 			{
-				if ((float)plstep[j] == list[k])
+				if ((float)plstep[j] == steps[k])
 				{
 					rsrank[j] = k;
 					break;
@@ -3766,10 +3766,10 @@ public class Game_Main : MonoBehaviour
 		}
 		for (int m = 0; m < 4; m++)
 		{
-			// num is the number of players who finished before, so rank num is the foremost player
+			// finished counts the players who finished before, so that rank is the foremost player
 			// still racing. plstep_max is that player's square, and plstep_min is the square of
 			// whoever holds the worst rank.
-			if (rsrank[m] == num)
+			if (rsrank[m] == finished)
 			{
 				plstep_max = plstep[m];
 			}
