@@ -3782,70 +3782,70 @@ public class Game_Main : MonoBehaviour
 
 	/// <summary>
 	/// Chooses an item by weighted random draw. Each weight peaks when the player's distance behind
-	/// the leader, num3, is near that item's ideal gap, and falls by num2/8 per square away from
-	/// it. For example, with num3 = 4, item 0 gets 2880*3 and item 1 (ideal 12) gets 0.
+	/// the leader, gap, is near that item's ideal gap, and falls by peak/8 per square away from
+	/// it. For example, with gap = 4, item 0 gets 2880*3 and item 1 (ideal 12) gets 0.
 	/// </summary>
-	private Enum.Items ItemGet(int num)
+	private Enum.Items ItemGet(int pl)
 	{
 		Enum.Items result = Enum.Items.Dice2;
-		int num2 = 1 * 48 * 60;
-		int num3 = plstep_max - plstep[num];
+		int peak = 1 * 48 * 60;
+		int gap = plstep_max - plstep[pl];
 		// Once rivals have finished, the gap is measured to a point between the leader and the
 		// goal, or to the goal when everyone else is done. This keeps trailing players getting
 		// catch-up items.
-		if (plstep[(num + 1) % 4] >= roadx.Count - 1)
+		if (plstep[(pl + 1) % 4] >= roadx.Count - 1)
 		{
-			if (plstep[(num + 2) % 4] >= roadx.Count - 1)
+			if (plstep[(pl + 2) % 4] >= roadx.Count - 1)
 			{
-				if (plstep[(num + 3) % 4] >= roadx.Count - 1)
+				if (plstep[(pl + 3) % 4] >= roadx.Count - 1)
 				{
-					num3 = roadx.Count - 1 - plstep[num];
+					gap = roadx.Count - 1 - plstep[pl];
 				}
 				else
 				{
-					num3 = (roadx.Count - 1 + plstep_max) / 2 - plstep[num];
+					gap = (roadx.Count - 1 + plstep_max) / 2 - plstep[pl];
 				}
 			}
-			else if (plstep[(num + 3) % 4] >= roadx.Count - 1)
+			else if (plstep[(pl + 3) % 4] >= roadx.Count - 1)
 			{
-				num3 = (roadx.Count - 1 + plstep_max) / 2 - plstep[num];
+				gap = (roadx.Count - 1 + plstep_max) / 2 - plstep[pl];
 			}
 		}
-		else if (plstep[(num + 2) % 4] >= roadx.Count - 1 && plstep[(num + 3) % 4] >= roadx.Count - 1)
+		else if (plstep[(pl + 2) % 4] >= roadx.Count - 1 && plstep[(pl + 3) % 4] >= roadx.Count - 1)
 		{
-			num3 = (roadx.Count - 1 + plstep_max) / 2 - plstep[num];
+			gap = (roadx.Count - 1 + plstep_max) / 2 - plstep[pl];
 		}
-		int[] array = new int[14]
+		int[] weights = new int[14]
 		{
-			Mathf.Max(num2 - Mathf.Abs(4 - num3) * num2 / 8, 0) * 3,
-			Mathf.Max(num2 - Mathf.Abs(12 - num3) * num2 / 8, 0) * 3,
-			Mathf.Min(Mathf.Max(num2 - (20 - num3) * num2 / 8, 0), num2 * 2) * 3,
-			Mathf.Max(num2 - Mathf.Abs(4 - num3) * num2 / 8, 0),
-			Mathf.Max(num2 - Mathf.Abs(4 - num3) * num2 / 8, 0) * 3,
-			Mathf.Max(num2 - Mathf.Abs(12 - num3) * num2 / 8, 0) * 3,
-			Mathf.Min(Mathf.Max(num2 - (20 - num3) * num2 / 8, 0), num2 * 2) * 3,
-			num2 / 3,
-			Mathf.Max(num2 - Mathf.Abs(-6 - num3) * num2 / 8, 0) * 16,
-			Mathf.Max(num2 - Mathf.Abs(8 - num3) * num2 / 8, 0) * 4,
-			Mathf.Min(Mathf.Max(num2 - (20 - num3) * num2 / 8, 0), num2 * 2),
-			Mathf.Max(num2 - Mathf.Abs(12 - num3) * num2 / 8, 0),
-			Mathf.Max(num2 - Mathf.Abs(12 - num3) * num2 / 8, 0),
-			num2 / 3
+			Mathf.Max(peak - Mathf.Abs(4 - gap) * peak / 8, 0) * 3,
+			Mathf.Max(peak - Mathf.Abs(12 - gap) * peak / 8, 0) * 3,
+			Mathf.Min(Mathf.Max(peak - (20 - gap) * peak / 8, 0), peak * 2) * 3,
+			Mathf.Max(peak - Mathf.Abs(4 - gap) * peak / 8, 0),
+			Mathf.Max(peak - Mathf.Abs(4 - gap) * peak / 8, 0) * 3,
+			Mathf.Max(peak - Mathf.Abs(12 - gap) * peak / 8, 0) * 3,
+			Mathf.Min(Mathf.Max(peak - (20 - gap) * peak / 8, 0), peak * 2) * 3,
+			peak / 3,
+			Mathf.Max(peak - Mathf.Abs(-6 - gap) * peak / 8, 0) * 16,
+			Mathf.Max(peak - Mathf.Abs(8 - gap) * peak / 8, 0) * 4,
+			Mathf.Min(Mathf.Max(peak - (20 - gap) * peak / 8, 0), peak * 2),
+			Mathf.Max(peak - Mathf.Abs(12 - gap) * peak / 8, 0),
+			Mathf.Max(peak - Mathf.Abs(12 - gap) * peak / 8, 0),
+			peak / 3
 		};
-		int num4 = 0;
+		int total = 0;
 		for (int i = 0; i < 14; i++)
 		{
-			num4 += Mathf.Max(array[i], 0);
+			total += Mathf.Max(weights[i], 0);
 		}
-		// Range(0, total) needs a positive total. Items with a flat num2/3 weight make sure it is
+		// Range(0, total) needs a positive total. Items with a flat peak/3 weight make sure it is
 		// never zero. The cast to Enum.Items assumes the enum's first 14 values follow this
 		// array's order.
-		int num5 = Random.Range(0, num4);
-		num4 = 0;
+		int draw = Random.Range(0, total);
+		total = 0;
 		for (int j = 0; j < 14; j++)
 		{
-			num4 += Mathf.Max(array[j], 0);
-			if (num5 < num4)
+			total += Mathf.Max(weights[j], 0);
+			if (draw < total)
 			{
 				result = (Enum.Items)j;
 				break;
