@@ -3854,92 +3854,92 @@ public class Game_Main : MonoBehaviour
 		return result;
 	}
 
-	private void DrawPlayer(int num)
+	private void DrawPlayer(int pl)
 	{
-		myTR[num].localPosition = new Vector3((float)plx[num] * 0.01f, (float)ply[num] * 0.01f, 0f);
+		myTR[pl].localPosition = new Vector3(plx[pl] * 0.01f, ply[pl] * 0.01f, 0f);
 		// Draw order goes by height on screen, so lower sprites are drawn in front. Effects use
 		// the same 899 - y/2 rule so they sort together with players.
-		mySG[num].sortingOrder = 899 - ply[num] / 2;
-		if (planic[num, 0] == -1)
+		mySG[pl].sortingOrder = 899 - ply[pl] / 2;
+		if (planic[pl, 0] == -1)
 		{
-			mySR[num * 4].sprite = null;
+			mySR[pl * 4].sprite = null;
 		}
 		else
 		{
 			// Each player has 23 body sprites. A pose of 1000 or more means the same pose flipped
 			// sideways.
-			mySR[num * 4].sprite = myChr[num * 23 + planic[num, 0] % 1000];
-			mySR[num * 4].flipX = (planic[num, 0] >= 1000);
+			mySR[pl * 4].sprite = myChr[pl * 23 + planic[pl, 0] % 1000];
+			mySR[pl * 4].flipX = (planic[pl, 0] >= 1000);
 		}
-		if (planic[num, 1] == -1)
+		if (planic[pl, 1] == -1)
 		{
-			mySR[num * 4 + 1].sprite = null;
-		}
-		else
-		{
-			mySR[num * 4 + 1].sprite = mysubChr[planic[num, 1] % 1000];
-			mySR[num * 4 + 1].flipX = (planic[num, 1] >= 1000);
-		}
-		DrawPlayer_SubRotate(num);
-		if (plghost[num] > 0)
-		{
-			mySR[num * 4 + 2].sprite = effectChr[6];
+			mySR[pl * 4 + 1].sprite = null;
 		}
 		else
 		{
-			mySR[num * 4 + 2].sprite = null;
+			mySR[pl * 4 + 1].sprite = mysubChr[planic[pl, 1] % 1000];
+			mySR[pl * 4 + 1].flipX = (planic[pl, 1] >= 1000);
 		}
-		if (pllock[num] > 0)
+		DrawPlayer_SubRotate(pl);
+		if (plghost[pl] > 0)
 		{
-			mySR[num * 4 + 3].sprite = effectChr[7];
+			mySR[pl * 4 + 2].sprite = effectChr[6];
 		}
 		else
 		{
-			mySR[num * 4 + 3].sprite = null;
+			mySR[pl * 4 + 2].sprite = null;
+		}
+		if (pllock[pl] > 0)
+		{
+			mySR[pl * 4 + 3].sprite = effectChr[7];
+		}
+		else
+		{
+			mySR[pl * 4 + 3].sprite = null;
 		}
 	}
 
-	private void DrawPlayer_SubRotate(int num)
+	private void DrawPlayer_SubRotate(int pl)
 	{
 		for (int i = 2; i < 4; i++)
 		{
 			// The ghost and lock icons orbit on an ellipse 16 wide and 4 high, above the body.
 			// They are offset by half a cycle (i*64 out of 128), so the two sit on opposite sides.
 			// Each is drawn behind the body during its back half.
-			mysubTR[num * 4 + i].localPosition = new Vector3(Mathf.Cos((plsubr[num] + i * 64) % 128 / 64f * 3.14159274f) * 16f, Mathf.Sin((plsubr[num] + i * 64) % 128 / 64f * 3.14159274f) * 4f + 16f, 0f);
-			if ((plsubr[num] + i * 64) % 128 >= 64)
+			mysubTR[pl * 4 + i].localPosition = new Vector3(Mathf.Cos((plsubr[pl] + i * 64) % 128 / 64f * 3.14159274f) * 16f, Mathf.Sin((plsubr[pl] + i * 64) % 128 / 64f * 3.14159274f) * 4f + 16f, 0f);
+			if ((plsubr[pl] + i * 64) % 128 >= 64)
 			{
-				mySR[num * 4 + i].sortingOrder = 2;
+				mySR[pl * 4 + i].sortingOrder = 2;
 			}
 			else
 			{
-				mySR[num * 4 + i].sortingOrder = 0;
+				mySR[pl * 4 + i].sortingOrder = 0;
 			}
 		}
 	}
 
-	private void DrawEffect(int num)
+	private void DrawEffect(int id)
 	{
-		efTR[num].localPosition = new Vector3((float)efx[num] * 0.01f, (float)(efy[num] + efz[num]) * 0.01f, 0f);
-		efSR[num].sortingOrder = 899 - efy[num] / 2;
-		if (efanic[num] == -1)
+		efTR[id].localPosition = new Vector3(efx[id] * 0.01f, (efy[id] + efz[id]) * 0.01f, 0f);
+		efSR[id].sortingOrder = 899 - efy[id] / 2;
+		if (efanic[id] == -1)
 		{
-			efSR[num].sprite = null;
+			efSR[id].sprite = null;
 		}
-		else if (efanic[num] % 1000 >= 900)
+		else if (efanic[id] % 1000 >= 900)
 		{
 			// The effect code is split into parts: the value mod 1000 at 900 or more selects an
 			// item sprite, adding 1000 flips it sideways, and adding 2000 flips it vertically. For
 			// example, 2003 is effect sprite 3 turned upside down.
-			efSR[num].sprite = litemChr[(efanic[num] - 900) % 1000];
-			efSR[num].flipX = (efanic[num] % 2000 >= 1000);
-			efSR[num].flipY = (efanic[num] >= 2000);
+			efSR[id].sprite = litemChr[(efanic[id] - 900) % 1000];
+			efSR[id].flipX = (efanic[id] % 2000 >= 1000);
+			efSR[id].flipY = (efanic[id] >= 2000);
 		}
 		else
 		{
-			efSR[num].sprite = effectChr[efanic[num] % 1000];
-			efSR[num].flipX = (efanic[num] % 2000 >= 1000);
-			efSR[num].flipY = (efanic[num] >= 2000);
+			efSR[id].sprite = effectChr[efanic[id] % 1000];
+			efSR[id].flipX = (efanic[id] % 2000 >= 1000);
+			efSR[id].flipY = (efanic[id] >= 2000);
 		}
 	}
 
@@ -4019,7 +4019,7 @@ public class Game_Main : MonoBehaviour
 	{
 		if (gameflag == Enum.GameFlags.ItemBox)
 		{
-			int num = 0;
+			int held = 0;
 			if (plghost[turn] > 0)
 			{
 				itemboxSR[0].sprite = litemChr[16];
@@ -4040,7 +4040,7 @@ public class Game_Main : MonoBehaviour
 					itembtnCol[i + 1].enabled = false;
 					continue;
 				}
-				num++;
+				held++;
 				itemboxSR[(i + 1) * 2].sprite = litemChr[(int)plitem[turn, i] + 1];
 				itemboxSR[(i + 1) * 2].enabled = true;
 				itemboxSR[(i + 1) * 2 + 1].enabled = (pllock[turn] > 0);
@@ -4050,7 +4050,7 @@ public class Game_Main : MonoBehaviour
 			{
 				// Boxes are centred on the number of held items. The die box sits at -24*count,
 				// and each slot is 48 further right. The cursor uses the same spacing.
-				itemboxTR[j].localPosition = new Vector3((float)num * -24f + (float)j * 48f, 0f, 0f);
+				itemboxTR[j].localPosition = new Vector3(held * -24f + j * 48f, 0f, 0f);
 			}
 			// The cursor takes the current player's colour from their rank badge.
 			itemcursorSR.color = uirankSR[turn].color;
@@ -4070,15 +4070,15 @@ public class Game_Main : MonoBehaviour
 
 	private void DrawItemBoxCursor()
 	{
-		int num = 0;
+		int held = 0;
 		for (int i = 0; i < 3; i++)
 		{
 			if (plitem[turn, i] != Enum.Items.None)
 			{
-				num++;
+				held++;
 			}
 		}
-		itemcursorTR.localPosition = new Vector3((float)num * -24f + (float)cursor * 48f, 0f, 0f);
+		itemcursorTR.localPosition = new Vector3(held * -24f + cursor * 48f, 0f, 0f);
 	}
 
 	private void DrawDice()
@@ -4353,52 +4353,52 @@ public class Game_Main : MonoBehaviour
 		DrawTalk(text);
 	}
 
-	private void DrawUiPlCom(int num)
+	private void DrawUiPlCom(int pl)
 	{
-		if (plcom[num])
+		if (plcom[pl])
 		{
-			uiplcomSR[num].sprite = plcomChr[1];
+			uiplcomSR[pl].sprite = plcomChr[1];
 		}
 		else
 		{
-			uiplcomSR[num].sprite = plcomChr[0];
+			uiplcomSR[pl].sprite = plcomChr[0];
 		}
 	}
 
-	private void DrawUiRank(int num)
+	private void DrawUiRank(int pl)
 	{
-		uirankSR[num].sprite = numberChr[rsrank[num] + 1];
+		uirankSR[pl].sprite = numberChr[rsrank[pl] + 1];
 	}
 
-	private void DrawUiStep(int num)
+	private void DrawUiStep(int pl)
 	{
-		if (plstep[num] >= roadx.Count - 1)
+		if (plstep[pl] >= roadx.Count - 1)
 		{
-			uispacegoalSR[num].sprite = spacegoalChr[1];
+			uispacegoalSR[pl].sprite = spacegoalChr[1];
 			for (int i = 0; i < 3; i++)
 			{
-				uistepSR[num * 3 + i].sprite = null;
+				uistepSR[pl * 3 + i].sprite = null;
 			}
 		}
 		else
 		{
-			uispacegoalSR[num].sprite = spacegoalChr[0];
+			uispacegoalSR[pl].sprite = spacegoalChr[0];
 			for (int j = 0; j < 3; j++)
 			{
 				// Shows up to three digits of the square number. Higher digits of a small number
 				// show as zero.
-				uistepSR[num * 3 + j].sprite = numberChr[Mathf.FloorToInt((float)plstep[num] / Mathf.Pow(10f, j)) % 10];
+				uistepSR[pl * 3 + j].sprite = numberChr[Mathf.FloorToInt(plstep[pl] / Mathf.Pow(10f, j)) % 10];
 			}
 		}
 	}
 
-	private void DrawUiItem(int num)
+	private void DrawUiItem(int pl)
 	{
 		for (int i = 0; i < 3; i++)
 		{
 			// Item sprites are offset by one, so None, which must sit just below the first item,
 			// maps to sprite 0.
-			uiitemSR[num * 3 + i].sprite = itemChr[(int)plitem[num, i] + 1];
+			uiitemSR[pl * 3 + i].sprite = itemChr[(int)plitem[pl, i] + 1];
 		}
 	}
 
