@@ -1045,7 +1045,7 @@ public class Game_Main : MonoBehaviour
 		int[] ys = roady.ToArray();
 		// The minimap is shifted left and down by 0.03 per square of road extent, which centres
 		// it. Its backing is then sized to cover that extent plus a margin.
-		mmTR.localPosition = new Vector3((float)(-Mathf.Abs(Mathf.Min(xs) - Mathf.Max(xs))) * 0.03f, (float)(-Mathf.Abs(Mathf.Min(ys) - Mathf.Max(ys))) * 0.03f - 0.12f, 0f);
+		mmTR.localPosition = new Vector3(-Mathf.Abs(Mathf.Min(xs) - Mathf.Max(xs)) * 0.03f, -Mathf.Abs(Mathf.Min(ys) - Mathf.Max(ys)) * 0.03f - 0.12f, 0f);
 		mmbackTR.localPosition = new Vector3(0f - mmTR.localPosition.x, 0f - mmTR.localPosition.y - 0.12f, 0f);
 		mmbackTR.localScale = new Vector3(mmbackTR.localPosition.x * 2f + 0.14f, mmbackTR.localPosition.y * 2f + 0.1f, 0f);
 		mmroadMRP.ChangeScr(0);
@@ -1053,12 +1053,12 @@ public class Game_Main : MonoBehaviour
 		{
 			if (i == 0)
 			{
-				mmstartTR.localPosition = new Vector3((float)(roadx[i] - 6) * 0.06f, (float)(roady[i] - 4) * 0.06f, 0f);
+				mmstartTR.localPosition = new Vector3((roadx[i] - 6) * 0.06f, (roady[i] - 4) * 0.06f, 0f);
 				continue;
 			}
 			if (i == roadx.Count - 1)
 			{
-				mmgoalTR.localPosition = new Vector3((float)(roadx[i] - 6) * 0.06f, (float)(roady[i] - 4) * 0.06f, 0f);
+				mmgoalTR.localPosition = new Vector3((roadx[i] - 6) * 0.06f, (roady[i] - 4) * 0.06f, 0f);
 				continue;
 			}
 			int r;
@@ -1110,7 +1110,7 @@ public class Game_Main : MonoBehaviour
 					break;
 				}
 			}
-			mmroadMRP.SetChip(roadx[i] - 6, roady[i] - 4, (float)r / 255f, (float)g / 255f, (float)b / 255f);
+			mmroadMRP.SetChip(roadx[i] - 6, roady[i] - 4, r / 255f, g / 255f, b / 255f);
 		}
 		for (int i = 0; i < 4; i++)
 		{
@@ -3280,7 +3280,7 @@ public class Game_Main : MonoBehaviour
 				{
 					efanic[0] = -1;
 					DrawEffect(0);
-					DrawRoadBomb(bomb[bombid], bombf: false);
+					DrawRoadBomb(bomb[bombid], false);
 					int j = bombid;
 					while (j < 19)
 					{
@@ -3753,7 +3753,7 @@ public class Game_Main : MonoBehaviour
 			}
 			for (int k = 0; k < steps.Count; k++)
 			{
-				if ((float)plstep[j] == steps[k])
+				if (plstep[j] == steps[k])
 				{
 					rsrank[j] = k;
 					break;
@@ -3906,7 +3906,7 @@ public class Game_Main : MonoBehaviour
 			// The ghost and lock icons orbit on an ellipse 16 wide and 4 high, above the body.
 			// They are offset by half a cycle (i*64 out of 128), so the two sit on opposite sides.
 			// Each is drawn behind the body during its back half.
-			mysubTR[pl * 4 + i].localPosition = new Vector3(Mathf.Cos((plsubr[pl] + i * 64) % 128 / 64f * 3.14159274f) * 16f, Mathf.Sin((plsubr[pl] + i * 64) % 128 / 64f * 3.14159274f) * 4f + 16f, 0f);
+			mysubTR[pl * 4 + i].localPosition = new Vector3(Mathf.Cos((plsubr[pl] + i * 64) % 128 / 64f * Mathf.PI) * 16f, Mathf.Sin((plsubr[pl] + i * 64) % 128 / 64f * Mathf.PI) * 4f + 16f, 0f);
 			if ((plsubr[pl] + i * 64) % 128 >= 64)
 			{
 				mySR[pl * 4 + i].sortingOrder = 2;
