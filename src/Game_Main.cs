@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -43,21 +44,21 @@ public class Game_Main : MonoBehaviour
 
 	private bool traped;
 
-	private System.Collections.Generic.List<int> fld = new System.Collections.Generic.List<int>(16384);
+	private List<int> fld = new List<int>(16384);
 
-	private System.Collections.Generic.List<int> objnum = new System.Collections.Generic.List<int>();
+	private List<int> objnum = new List<int>();
 
-	private System.Collections.Generic.List<int> objx = new System.Collections.Generic.List<int>();
+	private List<int> objx = new List<int>();
 
-	private System.Collections.Generic.List<int> objy = new System.Collections.Generic.List<int>();
+	private List<int> objy = new List<int>();
 
-	private System.Collections.Generic.List<int> roadx = new System.Collections.Generic.List<int>();
+	private List<int> roadx = new List<int>();
 
-	private System.Collections.Generic.List<int> roady = new System.Collections.Generic.List<int>();
+	private List<int> roady = new List<int>();
 
-	private System.Collections.Generic.List<Enum.RoadHitTypes> roadhittype = new System.Collections.Generic.List<Enum.RoadHitTypes>();
+	private List<Enum.RoadHitTypes> roadhittype = new List<Enum.RoadHitTypes>();
 
-	private System.Collections.Generic.List<int> roadhitcnt = new System.Collections.Generic.List<int>();
+	private List<int> roadhitcnt = new List<int>();
 
 	private int[] plx = new int[4];
 
@@ -248,7 +249,7 @@ public class Game_Main : MonoBehaviour
 	private void Start()
 	{
 		Transform[] groupTR = new Transform[2];
-		System.Collections.Generic.List<int[]> cells = new System.Collections.Generic.List<int[]>(16384);
+		List<int[]> cells = new List<int[]>(16384);
 		groupTR[0] = GameObject.Find("Select").transform;
 		groupTR[1] = groupTR[0].Find("ItemBox");
 		itemcursorTR = groupTR[1].Find("Cursor");
@@ -411,10 +412,9 @@ public class Game_Main : MonoBehaviour
 			for (int x = 0; x < fldw / 2; x++)
 			{
 				int chip = 0;
-				int num19 = stage;
-				if (num19 != 1)
+				if (stage != 1)
 				{
-					if (num19 == 6 || num19 == 7)
+					if (stage == 6 || stage == 7)
 					{
 						switch (cells[y * fldw / 2 + x][0])
 						{
@@ -1307,7 +1307,7 @@ public class Game_Main : MonoBehaviour
 			{
 				if (gameflag == Enum.GameFlags.Escape && !FadeChange.isFadeOut)
 				{
-					Object.DontDestroyOnLoad(GameObject.Find("SoundManager"));
+					DontDestroyOnLoad(GameObject.Find("SoundManager"));
 					soundM.bgmStop(0);
 					soundM.bgmStop(1);
 					SceneManager.LoadScene("title");
@@ -3704,7 +3704,7 @@ public class Game_Main : MonoBehaviour
 			}
 			if (gametime <= 0 && !FadeChange.isFadeOut)
 			{
-				Object.DontDestroyOnLoad(GameObject.Find("SoundManager"));
+				DontDestroyOnLoad(GameObject.Find("SoundManager"));
 				soundM.bgmStop(0);
 				soundM.bgmStop(1);
 				SceneManager.LoadScene("result");
@@ -3713,7 +3713,7 @@ public class Game_Main : MonoBehaviour
 		case Enum.GameFlags.Escape:
 			if (!FadeChange.isFadeOut)
 			{
-				Object.DontDestroyOnLoad(GameObject.Find("SoundManager"));
+				DontDestroyOnLoad(GameObject.Find("SoundManager"));
 				soundM.bgmStop(0);
 				soundM.bgmStop(1);
 				SceneManager.LoadScene("title");
@@ -3730,7 +3730,7 @@ public class Game_Main : MonoBehaviour
 	private void RankCheck()
 	{
 		int finished = 0;
-		System.Collections.Generic.List<float> steps = new System.Collections.Generic.List<float>();
+		List<float> steps = new List<float>();
 		for (int i = 0; i < 4; i++)
 		{
 			if (plstep[i] >= roadx.Count - 1 && i != turn)
@@ -3947,7 +3947,7 @@ public class Game_Main : MonoBehaviour
 	{
 		// The scene is moved opposite to the focused player so that player stays in the middle. It
 		// is offset 8 down and rounded to whole units to keep tiles pixel aligned.
-		base.transform.position = new Vector3(Mathf.Round(-plx[center[0]]) * 0.01f, Mathf.Round(-ply[center[0]] - 8) * 0.01f, 0f);
+		transform.position = new Vector3(Mathf.Round(-plx[center[0]]) * 0.01f, Mathf.Round(-ply[center[0]] - 8) * 0.01f, 0f);
 		bgBGP.CullingBG();
 		objectOP.CullingObject();
 		roadRP.CullingRoad();
@@ -3957,7 +3957,7 @@ public class Game_Main : MonoBehaviour
 	{
 		// The camera is placed between the squares of center[1] and center[0], weighted by
 		// centermovetime/32. At 32 it is on the old focus, and at 0 on the new one.
-		base.transform.position = new Vector3(Mathf.Round(-(((float)roadx[plstep[center[0]]] + (float)(roadx[plstep[center[1]]] - roadx[plstep[center[0]]]) * (float)centermovetime / 32f) * 32f + 16f)) * 0.01f, Mathf.Round(-(((float)roady[plstep[center[0]]] + (float)(roady[plstep[center[1]]] - roady[plstep[center[0]]]) * (float)centermovetime / 32f) * 32f + 16f + 8f)) * 0.01f, 0f);
+		transform.position = new Vector3(Mathf.Round(-(((float)roadx[plstep[center[0]]] + (float)(roadx[plstep[center[1]]] - roadx[plstep[center[0]]]) * (float)centermovetime / 32f) * 32f + 16f)) * 0.01f, Mathf.Round(-(((float)roady[plstep[center[0]]] + (float)(roady[plstep[center[1]]] - roady[plstep[center[0]]]) * (float)centermovetime / 32f) * 32f + 16f + 8f)) * 0.01f, 0f);
 		bgBGP.CullingBG();
 		objectOP.CullingObject();
 		roadRP.CullingRoad();
