@@ -21,12 +21,12 @@ public class MmRoadParent : MonoBehaviour
 		GameObject chip=null;
 		GameObject cpGO = Resources.Load ("Prefabs/MmRoadChip") as GameObject;
 		// Grid cell to local offset: x=10 gives 10*0.06 = 0.6 units.
-		Vector3 offset_mouse=new Vector3(x*0.01f*6,y*0.01f*6,0);
+		Vector3 offset=new Vector3(x*0.01f*6,y*0.01f*6,0);
 
 		chip = Instantiate (cpGO) as GameObject;
 		chip.name = "RoadChip_"+i;
 		chip.transform.parent = transform;
-		chip.transform.localPosition = offset_mouse;
+		chip.transform.localPosition = offset;
 		chip.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
 		chipGO.Add(chip);
 		chipGO[i].GetComponent<BGChip>().SetChip(new Color(tr, tg, tb, 1));

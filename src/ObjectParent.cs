@@ -74,12 +74,12 @@ public class ObjectParent : MonoBehaviour
 		GameObject cpGO = Resources.Load ("Prefabs/BGChip") as GameObject;
 
 		// Grid cell to local offset: x=3 gives 3*0.16 = 0.48 units.
-		Vector3 offset_mouse=new Vector3(x*0.01f*16,y*0.01f*16,0);
+		Vector3 offset=new Vector3(x*0.01f*16,y*0.01f*16,0);
 
 		chip = Instantiate (cpGO) as GameObject;
 		chip.name = "ObjectChip_"+i;
 		chip.transform.parent = transform;
-		chip.transform.localPosition = offset_mouse;
+		chip.transform.localPosition = offset;
 		chip.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
 		chipGO.Add(chip);
 		// Records the prefab's initial active state so culling knows whether a change is needed.

@@ -72,12 +72,12 @@ public class RoadParent : MonoBehaviour
 		GameObject chip=null;
 		GameObject cpGO = Resources.Load ("Prefabs/RoadChip") as GameObject;
 		// Chips are centred in their cell: x=2 gives 2.5*0.32 = 0.8 units.
-		Vector3 offset_mouse=new Vector3((x+0.5f)*0.01f*32,(y+0.5f)*0.01f*32,0);
+		Vector3 offset=new Vector3((x+0.5f)*0.01f*32,(y+0.5f)*0.01f*32,0);
 
 		chip = Instantiate (cpGO) as GameObject;
 		chip.name = "RoadChip_"+i;
 		chip.transform.parent = transform;
-		chip.transform.localPosition = offset_mouse;
+		chip.transform.localPosition = offset;
 		chip.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
 		chipGO.Add(chip);
 		// Records the initial active state so culling knows whether a change is needed.
