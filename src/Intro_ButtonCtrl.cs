@@ -52,7 +52,7 @@ public class Intro_ButtonCtrl : MonoBehaviour
 		{
 			// Each character owns 8 consecutive sprites; anit runs 0 to 23 and divided by 3 picks
 			// one of those 8, holding each frame for 3 updates.
-			mySR[i].sprite = myChr[i * 8 + (int)(anit[i] / 3)];
+			mySR[i].sprite = myChr[i * 8 + anit[i] / 3];
 		}
 
 		FadeChange.isFadeIn = true;
@@ -69,7 +69,7 @@ public class Intro_ButtonCtrl : MonoBehaviour
 		for(int i=0;i<4;i++)
 		{
 			anit[i] = (anit[i] + 1) % 24;
-			mySR[i].sprite = myChr[i * 8 + (int)(anit[i] / 3)];
+			mySR[i].sprite = myChr[i * 8 + anit[i] / 3];
 		}
 
 		if(pushbtnnum == -1)
