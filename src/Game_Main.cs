@@ -1613,7 +1613,7 @@ public class Game_Main : MonoBehaviour
 						canuseitem = true;
 						// These picks are allowed but poor: a bomb near the last player or just
 						// after a sleep square, or an effect that rivals already carry for more
-						// than one turn. The sensible makes a computer redraw instead.
+						// than one turn. Clearing sensible makes a computer redraw.
 						if ((plitem[turn, cursor - 1] == Enum.Items.Bomb && (plstep[turn] < plstep_min + 2 || roadhittype[plstep[turn] - 1] == Enum.RoadHitTypes.Sleep)) || (plitem[turn, cursor - 1] == Enum.Items.MissileAll && (plsleep[(turn + 1) % 4] > 1 || plsleep[(turn + 2) % 4] > 1 || plsleep[(turn + 3) % 4] > 1)) || (plitem[turn, cursor - 1] == Enum.Items.Ghost && (plghost[(turn + 1) % 4] > 1 || plghost[(turn + 2) % 4] > 1 || plghost[(turn + 3) % 4] > 1)) || (plitem[turn, cursor - 1] == Enum.Items.Lock && (pllock[(turn + 1) % 4] > 1 || pllock[(turn + 2) % 4] > 1 || pllock[(turn + 3) % 4] > 1)))
 						{
 							sensible = false;
